@@ -1,0 +1,8 @@
+namespace _Project.Develop.Runtime.Gameplay.World
+{
+    public enum LedgeDirection
+    {
+        Up,
+        Down
+    }
+}

@@ -1,0 +1,7 @@
+namespace _Project.Develop.Runtime.Infrastructure.DI
+{
+    public interface IInitializable
+    {
+        void Initialize();
+    }
+}

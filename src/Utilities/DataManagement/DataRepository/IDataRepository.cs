@@ -1,0 +1,15 @@
+using System.Threading.Tasks;
+
+namespace _Project.Develop.Runtime.Utilities.DataManagement.DataRepository
+{
+    public interface IDataRepository
+    {
+        /// <summary>
+        /// Stores already-serialized strings by key, leaving the format to the serializer.
+        /// </summary>
+        Task<string> ReadAsync(string key);
+        Task WriteAsync(string key, string serializedData);
+        Task RemoveAsync(string key);
+        Task<bool> ExistsAsync(string key);
+    }
+}
