@@ -87,6 +87,18 @@ namespace _Project.Develop.Runtime.Gameplay.GameTime
 
         public void ResetSpeedMultiplier() => _speedMultiplier = 1d;
 
+        /// <summary>
+        /// Current already holds the new time when TimePassed and then Advanced are raised, so
+        /// handlers can read the interval as (Current − seconds, Current].
+        /// </summary>
+        private void AdvanceGameSeconds(double seconds, TimeAdvanceReason reason)
+        {
+            _elapsedGameSeconds += seconds;
+            Current = new GameTimeSnapshot(_startDateTime.AddSeconds(_elapsedGameSeconds), _elapsedGameSeconds);
+            TimePassed?.Invoke(seconds, reason);
+            Advanced?.Invoke(Current, seconds);
+        }
+
         private static bool IsFinite(double value) => !double.IsNaN(value) && !double.IsInfinity(value);
     }
 }

@@ -19,7 +19,7 @@ namespace _Project.Develop.Runtime.Gameplay.Hero
 
         public void Apply(DayPeriod period, DangerCause cause, double limitSeconds, double seconds)
         {
-            if (period == DayPeriod.Day)
+            if (period == DayPeriod.Safe)
             {
                 Reset();
                 return;

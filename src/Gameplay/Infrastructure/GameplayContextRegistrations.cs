@@ -6,7 +6,6 @@ using _Project.Develop.Runtime.Gameplay.Dust;
 using _Project.Develop.Runtime.Gameplay.GameTime;
 using _Project.Develop.Runtime.Gameplay.Hero;
 using _Project.Develop.Runtime.Gameplay.Interaction;
-using _Project.Develop.Runtime.Gameplay.Environment;
 using _Project.Develop.Runtime.Gameplay.Resources;
 using _Project.Develop.Runtime.Gameplay.Story;
 using _Project.Develop.Runtime.Gameplay.Tents;

@@ -234,7 +234,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
 
         private void OnSourceDepleted(DustKind kind)
         {
-            if (kind == DustKind.Energy)
+            if (kind == DustKind.Magnetic)
                 _hints.Show("energy_to_oxygen", "Электричество, накопленное МУ, поможет создать кислород. Для этого нужна палатка: пока я отдыхаю, установка всё переработает.");
         }
 

@@ -167,7 +167,7 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
             // Work speed never drops below 1.2 regardless of config.
             var speed = Mathf.Max(1.2f, _config.TentWorkFastForwardSeconds);
             _gameTime.StartFastForward((packing ? _config.PackingMinutes : _config.SetupMinutes) * 60d,
-                speed, packing ? TimeAdvanceReason.TentPack : TimeAdvanceReason.TentSetup);
+                speed, packing ? TimeAdvanceReason.TentPacking : TimeAdvanceReason.TentSetup);
             HideActors();
 
             if (_visual != null)

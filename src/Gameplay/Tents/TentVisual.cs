@@ -22,7 +22,7 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
         public void Initialize()
         {
             _tent = GetComponentInChildren<SpriteRenderer>();
-            var fabricShader = Resources.Load<Shader>("Effects/TentFabric");
+            var fabricShader = UnityEngine.Resources.Load<Shader>("Effects/TentFabric");
 
             if (_tent != null && fabricShader != null)
             {
@@ -32,7 +32,7 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
 
             // Frames are ordered by sprite name, so their animation order follows their names in
             // the folder.
-            _frames = Resources.LoadAll<Sprite>("Effects/TentWorkDust").OrderBy(s => s.name).ToArray();
+            _frames = UnityEngine.Resources.LoadAll<Sprite>("Effects/TentWorkDust").OrderBy(s => s.name).ToArray();
             var cloudObject = new GameObject("Tent work dust", typeof(SpriteRenderer));
             cloudObject.transform.SetParent(transform, false);
             cloudObject.transform.localPosition = new Vector3(0f, 1.05f, 0f);

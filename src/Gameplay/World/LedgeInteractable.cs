@@ -73,7 +73,7 @@ namespace _Project.Develop.Runtime.Gameplay.World
 
         protected override string GetInteractionText()
         {
-            return _direction == LedgeDirection.FromUpper
+            return _direction == LedgeDirection.Down
                 ? "Спуститься"
                 : "Залезть";
         }
@@ -124,7 +124,7 @@ namespace _Project.Develop.Runtime.Gameplay.World
             // OnKill and cancels the wait.
             var sequence = DOTween.Sequence().SetLink(character.gameObject);
 
-            if (_direction == LedgeDirection.FromLower)
+            if (_direction == LedgeDirection.Up)
             {
                 // Climb time scales with height: a 4.8 rise at ClimbSpeed 2.4 takes 2 seconds.
                 var heightDifference = Mathf.Abs(_heroTarget.position.y - _wallPoint.position.y);

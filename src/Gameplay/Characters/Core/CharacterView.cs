@@ -65,7 +65,7 @@ namespace _Project.Develop.Runtime.Gameplay.Characters.Core
             _defaultMaterial = _renderer.sharedMaterial;
             if (_idleSprite == null) _idleSprite = _renderer.sprite;
             _renderer.sprite = _idleSprite;
-            Sprite[] frames = Resources.LoadAll<Sprite>("Characters/HeroRecoveryV2").OrderBy(s => s.name).ToArray();
+            Sprite[] frames = UnityEngine.Resources.LoadAll<Sprite>("Characters/HeroRecoveryV2").OrderBy(s => s.name).ToArray();
             // The recovery animation is used only when exactly seven frames load; otherwise the
             // recovery sprite arrays stay empty and BeginRecovery calls its callback at once.
             if (frames.Length == 7)
@@ -73,7 +73,7 @@ namespace _Project.Develop.Runtime.Gameplay.Characters.Core
                 _getUpSprites = frames;
                 // The fall plays the get-up frames backwards, ordered by sprite name.
                 _fallSprites = frames.Reverse().ToArray();
-                Shader cutoutShader = Resources.Load<Shader>("Effects/HeroRecoveryCutout");
+                Shader cutoutShader = UnityEngine.Resources.Load<Shader>("Effects/HeroRecoveryCutout");
                 if (cutoutShader != null)
                 {
                     // The mask is built from the first frame's texture only.

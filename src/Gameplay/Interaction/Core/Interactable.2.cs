@@ -19,19 +19,6 @@ namespace _Project.Develop.Runtime.Gameplay.Interaction.Core
     }
 
     /// <summary>
-    /// GetInteractionInfo takes the context, so the prompt can depend on the hero's state before
-    /// any interaction.
-    /// </summary>
-    public interface IInteractable
-    {
-        Transform InteractionPoint { get; }
-
-        InteractionInfo GetInteractionInfo(InteractionContext context);
-
-        Task<InteractionResult> InteractAsync(InteractionContext context, CancellationToken cancellationToken);
-    }
-
-    /// <summary>
     /// An optional second action with its own prompt text.
     /// </summary>
     public interface ISecondaryInteractable

@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+
+namespace _Project.Develop.Runtime.Utilities.DataManagement.KeysStorage
+{
+    /// <summary>
+    /// A fixed map from data type to key. A type missing from the map cannot be stored.
+    /// </summary>
+    public class MapDataKeysStorage : IDataKeysStorage
+    {
+        private readonly Dictionary<Type, string> _keys = new Dictionary<Type, string>
+        {
+            { typeof(SettingsData), "SettingsData" },
+            { typeof(PlayerData), "PlayerData" }
+        };
+
+        public string GetKeyFor<TData>() where TData : ISaveData
+        {
+            if (_keys.TryGetValue(typeof(TData), out string key) == false)
+                throw new InvalidOperationException($"No save key for {typeof(TData).Name}.");
+
+            return key;
+        }
+    }
+}

@@ -1,0 +1,36 @@
+// Stand-in for Unity's UI package (UnityEngine.UI): VertexHelper, the mesh that a Graphic fills.
+using System.Collections.Generic;
+
+namespace UnityEngine.UI
+{
+    public class VertexHelper
+    {
+        private readonly List<Vector3> m_Positions = new List<Vector3>();
+        private readonly List<Color32> m_Colors = new List<Color32>();
+        private readonly List<int> m_Indices = new List<int>();
+
+        public int currentVertCount => m_Positions.Count;
+        public int currentIndexCount => m_Indices.Count;
+
+        public void Clear()
+        {
+            m_Positions.Clear();
+            m_Colors.Clear();
+            m_Indices.Clear();
+        }
+
+        /// <summary>The texture coordinate is taken but not kept: nothing is drawn.</summary>
+        public void AddVert(Vector3 position, Color32 color, Vector4 uv0)
+        {
+            m_Positions.Add(position);
+            m_Colors.Add(color);
+        }
+
+        public void AddTriangle(int idx0, int idx1, int idx2)
+        {
+            m_Indices.Add(idx0);
+            m_Indices.Add(idx1);
+            m_Indices.Add(idx2);
+        }
+    }
+}
