@@ -59,6 +59,12 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            // As in Unity, a scene that is not in the build logs an error and gives no operation.
+            if (!File.Exists(Path.Combine(Engine.ScenesFolder, sceneName + ".json")))
+            {
+                Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
+                return null;
+            }
             var operation = new AsyncOperation();
             _pending.Add(() =>
             {

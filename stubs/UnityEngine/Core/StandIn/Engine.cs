@@ -73,7 +73,7 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// The active texts, one a line, each after the path of the object that shows it; a text faded out, by its
-        /// colour or a canvas group, is marked so.
+        /// colour or a canvas group, is marked so. Then the values that active sliders and toggles show.
         /// </summary>
         public static string Screen()
         {
@@ -85,6 +85,10 @@ namespace UnityEngine.StandIn
                     if (text.enabled && !string.IsNullOrWhiteSpace(text.text))
                         screen.AppendLine($"{PathOf(text.transform)}: {text.text}{(Alpha(text) <= 0.01f ? "   (faded)" : "")}");
                 }
+                foreach (UI.Slider slider in root.GetComponentsInChildren<UI.Slider>())
+                    screen.AppendLine($"{PathOf(slider.transform)}: slider {slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)}");
+                foreach (UI.Toggle toggle in root.GetComponentsInChildren<UI.Toggle>())
+                    screen.AppendLine($"{PathOf(toggle.transform)}: toggle {(toggle.isOn ? "on" : "off")}");
             }
             return screen.ToString();
         }
