@@ -66,8 +66,7 @@ namespace Tests
             Engine.Wait(1f);
 
             Assert.Equal(1, switches);
-            // Once the comic scene exists it becomes the active scene; without it the load names it in its error.
-            Assert.True(SceneManager.GetActiveScene().name == "ComicScene" || run.Log.ToString().Contains("Scene 'ComicScene'"));
+            Assert.Equal("ComicScene", SceneManager.GetActiveScene().name);
         }
 
         [Fact]

@@ -13,6 +13,10 @@ namespace TMPro
 
     public class TMP_SpriteAsset : ScriptableObject
     {
+        /// <summary>The asset's format version, serialized as in TextMeshPro; the game writes it through JsonUtility.</summary>
+        [SerializeField]
+        internal string m_Version;
+
         public Texture spriteSheet;
         public Material material;
 
