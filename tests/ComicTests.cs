@@ -47,8 +47,7 @@ namespace Tests
 
             run.Press("<Gamepad>/buttonSouth");
             run.Press("<Keyboard>/space");
-            // Until the gameplay scene has a file, its load is refused with an error; either way it was asked for.
-            run.WaitUntil(() => SceneManager.GetActiveScene().name == "GameplayScene" || run.Log.ToString().Contains("Scene 'GameplayScene'"));
+            run.WaitUntil(() => SceneManager.GetActiveScene().name == "GameplayScene");
             Assert.Equal(1, states.Count(s => s == AppState.Loading));
         }
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using TMPro;
 using UnityEngine.SceneManagement;
@@ -83,7 +84,7 @@ namespace UnityEngine.StandIn
                 foreach (TMP_Text text in root.GetComponentsInChildren<TMP_Text>())
                 {
                     if (text.enabled && !string.IsNullOrWhiteSpace(text.text))
-                        screen.AppendLine($"{PathOf(text.transform)}: {text.text}{(Alpha(text) <= 0.01f ? "   (faded)" : "")}");
+                        screen.AppendLine($"{PathOf(text.transform)}: {Shown(text)}{(Alpha(text) <= 0.01f ? "   (faded)" : "")}");
                 }
                 foreach (UI.Slider slider in root.GetComponentsInChildren<UI.Slider>())
                     screen.AppendLine($"{PathOf(slider.transform)}: slider {slider.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)}");
@@ -133,6 +134,20 @@ namespace UnityEngine.StandIn
             {
                 SynchronizationContext.SetSynchronizationContext(previous);
             }
+        }
+
+        /// <summary>The text as it reads: inline sprites by their names in brackets, other rich-text tags left out.</summary>
+        private static string Shown(TMP_Text text)
+        {
+            if (!text.richText)
+                return text.text;
+            string shown = Regex.Replace(text.text, @"<sprite=(\d+)>", match =>
+            {
+                int index = int.Parse(match.Groups[1].Value);
+                List<TMP_SpriteCharacter> sprites = text.spriteAsset?.spriteCharacterTable;
+                return sprites != null && index < sprites.Count ? $"[{sprites[index].name}]" : match.Value;
+            });
+            return Regex.Replace(shown, "<[^>]+>", string.Empty);
         }
 
         private static float Alpha(TMP_Text text)
