@@ -5,7 +5,7 @@
 //   pointer <x> <y>             move the pointer, in screen pixels (1920x1080)
 //   click <object name>         click a UI object by name
 //   wait <seconds>              run the game for that long
-//   screen                      print the active texts and the objects that show them
+//   screen                      print the active texts and the objects that show them, sliders and toggles
 //   quit
 // Scenes come from Scenes/ beside the program, or from the folder given as the first argument.
 using System;
