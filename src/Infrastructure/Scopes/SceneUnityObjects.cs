@@ -1,41 +1,10 @@
-using System;
-using System.Collections.Generic;
-using UnityEngine;
-using Object = UnityEngine.Object;
-
 namespace _Project.Develop.Runtime.Infrastructure.Scopes
 {
     /// <summary>
     /// Owns the Unity objects created for the current scene. They are destroyed when the scene
     /// container is disposed, before the next scene loads.
     /// </summary>
-    public class SceneUnityObjects : IDisposable
+    public class SceneUnityObjects : UnityObjectsOwner
     {
-        private readonly List<Object> _ownedObjects = new List<Object>();
-
-        public T Own<T>(T unityObject) where T : Object
-        {
-            _ownedObjects.Add(unityObject);
-            return unityObject;
-        }
-
-        /// <summary>
-        /// An owned component stands for its whole GameObject, so the GameObject is destroyed.
-        /// Objects already destroyed are skipped.
-        /// </summary>
-        public void Dispose()
-        {
-            for (int i = _ownedObjects.Count - 1; i >= 0; i--)
-            {
-                Object ownedObject = _ownedObjects[i];
-
-                if (ownedObject == null)
-                    continue;
-
-                Object.Destroy(ownedObject is Component component ? component.gameObject : ownedObject);
-            }
-
-            _ownedObjects.Clear();
-        }
     }
 }
