@@ -2,9 +2,6 @@ using _Project.Develop.Runtime.Utilities.CoroutinesManagement;
 
 namespace _Project.Develop.Runtime.UI.Core.Popup.TestPopup
 {
-    /// <summary>
-    /// A popup with nothing but a close button, for trying the popup flow.
-    /// </summary>
     public class TestPopupPresenter : PopupPresenterBase
     {
         private readonly TestPopupView _view;
@@ -15,17 +12,5 @@ namespace _Project.Develop.Runtime.UI.Core.Popup.TestPopup
         }
 
         protected override PopupViewBase PopupView => _view;
-
-        public override void Initialize()
-        {
-            base.Initialize();
-            _view.CloseClicked += OnCloseRequest;
-        }
-
-        public override void Dispose()
-        {
-            _view.CloseClicked -= OnCloseRequest;
-            base.Dispose();
-        }
     }
 }
