@@ -1,6 +1,8 @@
-// Stand-in for Unity's core module (UnityEngine.Events): UnityAction and UnityEvent with runtime listeners.
+// Stand-in for Unity's core module (UnityEngine.Events): UnityAction and UnityEvent with runtime listeners and the
+// persistent (serialized) calls a level wires.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -25,15 +27,36 @@ namespace UnityEngine.Events
         internal Delegate[] Calls() => m_Calls.ToArray();
     }
 
+    /// <summary>A serialized call: a public method of the target with no argument, or with one bool argument.</summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object m_Target;
+        public string m_MethodName;
+        public bool m_BoolArgument;
+
+        internal void Invoke()
+        {
+            MethodInfo method = m_Target.GetType().GetMethod(m_MethodName, Type.EmptyTypes)
+                ?? m_Target.GetType().GetMethod(m_MethodName, new[] { typeof(bool) });
+            method.Invoke(m_Target, method.GetParameters().Length == 0 ? null : new object[] { m_BoolArgument });
+        }
+    }
+
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
+        public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
         public void AddListener(UnityAction call) => AddCall(call);
 
         public void RemoveListener(UnityAction call) => RemoveCall(call);
 
+        /// <summary>The persistent calls first, then the listeners added at run time.</summary>
         public void Invoke()
         {
+            foreach (PersistentCall call in m_PersistentCalls)
+                call.Invoke();
             foreach (Delegate call in Calls())
                 ((UnityAction)call)();
         }

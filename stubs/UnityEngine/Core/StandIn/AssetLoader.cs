@@ -34,7 +34,7 @@ namespace UnityEngine.StandIn
                     return Resources.Load(reference, type);
                 GameObject target = all.FirstOrDefault(g => g.name == reference.Substring(1))
                     ?? throw new InvalidOperationException($"{source}: no object named '{reference}'.");
-                return type == typeof(GameObject) ? target : (object)target.GetComponent(type)
+                return type.IsAssignableFrom(typeof(GameObject)) ? target : (object)target.GetComponent(type)
                     ?? throw new InvalidOperationException($"{source}: '{reference}' has no {type.Name}.");
             }
 
