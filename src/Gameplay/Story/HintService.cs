@@ -50,11 +50,12 @@ namespace _Project.Develop.Runtime.Gameplay.Story
 
             if (index >= 0)
             {
-                // Showing the same text again keeps its place and its timer. Passing autoHide
-                // false only makes it stay.
+                // Showing the same text again keeps its place and restarts its timer. Passing
+                // autoHide false only makes it stay.
                 if (_active[index].Value == text)
                 {
                     if (!autoHide) _timers.Remove(source);
+                    else _timers[source] = _displayDuration;
                     return;
                 }
 

@@ -104,6 +104,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
         {
             // Nothing here ticks outside gameplay, including hint timers and rest-end checks.
             if (_app.Current != AppState.Gameplay) return;
+            _hints.Update(deltaTime);
             TickControlsHint(deltaTime);
             if (_bagHintTimer > 0f)
             {
