@@ -6,9 +6,7 @@ namespace UnityEngine.InputSystem.UI
     /// <summary>
     /// Each frame its event system runs it, it reads the move, submit and cancel actions and sends the selected
     /// object a move (on a new direction, then again after 0.5 s and every 0.1 s while held), a cancel or a
-    /// submit. With no actions assigned it uses the UI defaults that Unity gives a new module: arrows, WASD,
-    /// the gamepad's stick and d-pad to move, Enter and the south button to submit, Escape and the east button to
-    /// cancel. Pointer input comes from the host's clicks (EventSystem.StandInClick), so point and the click
+    /// submit. Pointer input comes from the host's clicks (EventSystem.StandInClick), so point and the click
     /// actions are kept, not read.
     /// </summary>
     public class InputSystemUIInputModule : BaseInputModule
@@ -16,10 +14,6 @@ namespace UnityEngine.InputSystem.UI
         private const float MoveDeadzone = 0.6f;
         private const float MoveRepeatDelay = 0.5f;
         private const float MoveRepeatRate = 0.1f;
-
-        private static InputAction s_DefaultMove;
-        private static InputAction s_DefaultSubmit;
-        private static InputAction s_DefaultCancel;
 
         private MoveDirection m_LastMoveDirection = MoveDirection.None;
         private float m_NextMoveTime;
@@ -38,12 +32,9 @@ namespace UnityEngine.InputSystem.UI
 
         public override void Process()
         {
-            bool defaults = actionsAsset == null && move == null && submit == null && cancel == null;
-            if (defaults)
-                EnsureDefaultActions();
-            InputAction moveAction = defaults ? s_DefaultMove : move != null ? move.action : null;
-            InputAction submitAction = defaults ? s_DefaultSubmit : submit != null ? submit.action : null;
-            InputAction cancelAction = defaults ? s_DefaultCancel : cancel != null ? cancel.action : null;
+            InputAction moveAction = move != null ? move.action : null;
+            InputAction submitAction = submit != null ? submit.action : null;
+            InputAction cancelAction = cancel != null ? cancel.action : null;
 
             EventSystem system = eventSystem;
             ProcessMove(system, moveAction != null ? moveAction.ReadValue<Vector2>() : Vector2.zero);
@@ -83,37 +74,6 @@ namespace UnityEngine.InputSystem.UI
             m_LastMoveDirection = direction;
             var axis = new AxisEventData(system) { moveVector = vector, moveDir = direction };
             ExecuteEvents.Execute(system.currentSelectedGameObject, axis, ExecuteEvents.moveHandler);
-        }
-
-        private static void EnsureDefaultActions()
-        {
-            if (s_DefaultMove != null)
-                return;
-            UIStandIn.EnsureHooked();
-            s_DefaultMove = new InputAction("Navigate", InputActionType.Value);
-            s_DefaultMove.AddCompositeBinding("2DVector")
-                .With("Up", "<Keyboard>/upArrow").With("Down", "<Keyboard>/downArrow")
-                .With("Left", "<Keyboard>/leftArrow").With("Right", "<Keyboard>/rightArrow");
-            s_DefaultMove.AddCompositeBinding("2DVector")
-                .With("Up", "<Keyboard>/w").With("Down", "<Keyboard>/s")
-                .With("Left", "<Keyboard>/a").With("Right", "<Keyboard>/d");
-            s_DefaultMove.AddBinding("<Gamepad>/leftStick");
-            s_DefaultMove.AddBinding("<Gamepad>/dpad");
-            s_DefaultSubmit = new InputAction("Submit", InputActionType.Button, "<Keyboard>/enter");
-            s_DefaultSubmit.AddBinding("<Keyboard>/numpadEnter");
-            s_DefaultSubmit.AddBinding("<Gamepad>/buttonSouth");
-            s_DefaultCancel = new InputAction("Cancel", InputActionType.Button, "<Keyboard>/escape");
-            s_DefaultCancel.AddBinding("<Gamepad>/buttonEast");
-            s_DefaultMove.Enable();
-            s_DefaultSubmit.Enable();
-            s_DefaultCancel.Enable();
-        }
-
-        internal static void StandInReset()
-        {
-            s_DefaultMove = null;
-            s_DefaultSubmit = null;
-            s_DefaultCancel = null;
         }
     }
 }

@@ -196,20 +196,5 @@ namespace UnityEngine
 
         public static implicit operator int(LayerMask mask) => mask.value;
         public static implicit operator LayerMask(int value) => new LayerMask { value = value };
-
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string layerName in layerNames)
-            {
-                int layer = NameToLayer(layerName);
-                if (layer >= 0)
-                    mask |= 1 << layer;
-            }
-            return mask;
-        }
-
-        /// <summary>Unity's built-in layers; the project defines no others.</summary>
-        public static int NameToLayer(string layerName) => Array.IndexOf(new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" }, layerName);
     }
 }

@@ -18,13 +18,6 @@ namespace UnityEngine
         Include
     }
 
-    public enum HideFlags
-    {
-        None = 0,
-        HideAndDontSave = 61,
-        DontSave = 52
-    }
-
     public class Object
     {
         private static int _nextInstanceId = 1;
@@ -33,8 +26,6 @@ namespace UnityEngine
         internal bool _destroyed;
 
         public string name { get; set; }
-
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => _instanceId;
 
@@ -79,13 +70,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (IsNull(obj))
-                return;
-            PlayerLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -108,7 +92,5 @@ namespace UnityEngine
         }
 
         public static T FindFirstObjectByType<T>() where T : Object => FindObjectsByType<T>(FindObjectsSortMode.None).FirstOrDefault();
-
-        public static T FindAnyObjectByType<T>() where T : Object => FindFirstObjectByType<T>();
     }
 }

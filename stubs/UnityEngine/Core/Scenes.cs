@@ -19,7 +19,6 @@ namespace UnityEngine.SceneManagement
 
         public string name { get; }
         public int handle { get; }
-        public bool isLoaded => SceneManager.IsLoaded(this);
 
         public GameObject[] GetRootGameObjects()
         {
@@ -52,8 +51,6 @@ namespace UnityEngine.SceneManagement
             _active = default;
             sceneLoaded = null;
         }
-
-        internal static bool IsLoaded(Scene scene) => _loaded.Contains(scene);
 
         public static Scene GetActiveScene() => _active;
 

@@ -33,7 +33,6 @@ namespace UnityEngine
         }
 
         public Transform root => _parent == null ? this : _parent.root;
-        public int childCount => _children.Count;
 
         public Vector3 position
         {
@@ -51,12 +50,6 @@ namespace UnityEngine
         {
             get => rotation.eulerAngles;
             set => rotation = Quaternion.Euler(value);
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get => localRotation.eulerAngles;
-            set => localRotation = Quaternion.Euler(value);
         }
 
         public Vector3 lossyScale => _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
@@ -91,9 +84,6 @@ namespace UnityEngine
             StandIn.PlayerLoop.OnHierarchyActivityChanged(gameObject, wasActive);
         }
 
-        public Transform GetChild(int index) => _children[index];
-        public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
-
         public void SetSiblingIndex(int index)
         {
             if (_parent == null)
@@ -103,7 +93,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public bool IsChildOf(Transform other)
         {
@@ -140,10 +129,6 @@ namespace UnityEngine
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Divide(p.x, localScale.x), Divide(p.y, localScale.y), Divide(p.z, localScale.z));
         }
-
-        public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
-
-        public void Translate(Vector3 translation) => position += rotation * translation;
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
 

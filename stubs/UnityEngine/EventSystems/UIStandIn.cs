@@ -1,6 +1,5 @@
 // Stand-in only: joins the UI stand-in to the engine stand-in's frame and reset.
 using TMPro;
-using UnityEngine.InputSystem.UI;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -28,7 +27,6 @@ namespace UnityEngine.EventSystems
             EventSystem.StandInReset();
             Selectable.StandInReset();
             Graphic.StandInReset();
-            InputSystemUIInputModule.StandInReset();
             TMP_Settings.StandInReset();
         }
     }

@@ -42,17 +42,6 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform => transform as RectTransform;
 
-        /// <summary>The mesh that OnPopulateMesh built, rebuilt first if it is dirty.</summary>
-        internal VertexHelper StandInMesh
-        {
-            get
-            {
-                if (m_VerticesDirty)
-                    Rebuild();
-                return m_Mesh;
-            }
-        }
-
         public virtual void SetVerticesDirty()
         {
             UIStandIn.EnsureHooked();

@@ -10,7 +10,6 @@ namespace UnityEngine.UI
         private readonly List<int> m_Indices = new List<int>();
 
         public int currentVertCount => m_Positions.Count;
-        public int currentIndexCount => m_Indices.Count;
 
         public void Clear()
         {
