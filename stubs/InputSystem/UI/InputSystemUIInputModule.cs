@@ -72,7 +72,7 @@ namespace UnityEngine.InputSystem.UI
             }
             m_NextMoveTime = now + (direction == m_LastMoveDirection ? MoveRepeatRate : MoveRepeatDelay);
             m_LastMoveDirection = direction;
-            var axis = new AxisEventData(system) { moveVector = vector, moveDir = direction };
+            var axis = new AxisEventData(system) { moveDir = direction };
             ExecuteEvents.Execute(system.currentSelectedGameObject, axis, ExecuteEvents.moveHandler);
         }
     }

@@ -177,7 +177,5 @@ namespace UnityEngine
                     PlayerLoop.Invoke(behaviour, methodName, value);
             }
         }
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>
-    /// The value is kept within min and max (whole when wholeNumbers is on); a change raises onValueChanged, except
+    /// The value is kept within min and max (whole when m_WholeNumbers is on); a change raises onValueChanged, except
     /// through SetValueWithoutNotify. Moving min or max re-clamps the value, with the event. Left and right change
     /// the value by a step when no neighbour is set that way.
     /// </summary>
@@ -43,18 +43,6 @@ namespace UnityEngine.UI
                 if (m_MaxValue == value)
                     return;
                 m_MaxValue = value;
-                Set(m_Value, true);
-            }
-        }
-
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                if (m_WholeNumbers == value)
-                    return;
-                m_WholeNumbers = value;
                 Set(m_Value, true);
             }
         }

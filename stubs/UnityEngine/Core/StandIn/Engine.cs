@@ -107,7 +107,6 @@ namespace UnityEngine.StandIn
             {
                 _fixedAccumulator -= Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 PlayerLoop.Send("FixedUpdate");
                 PhysicsStep?.Invoke();
             }
