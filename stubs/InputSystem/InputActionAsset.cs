@@ -24,12 +24,6 @@ namespace UnityEngine.InputSystem
     {
         internal readonly List<InputActionMap> maps = new List<InputActionMap>();
 
-        public void Enable()
-        {
-            foreach (var map in maps)
-                map.Enable();
-        }
-
         public void Disable()
         {
             foreach (var map in maps)

@@ -6,7 +6,7 @@ namespace _Project.Develop.Runtime.Utilities.Input.Unity
 {
     /// <summary>
     /// The C# class of the CommonInput actions asset, in the shape the Input System generates: the
-    /// asset, one wrapper per action map with its actions, and Enable, Disable and Dispose.
+    /// asset, one wrapper per action map with its actions, and Disable and Dispose.
     /// </summary>
     public class CommonInput : IDisposable
     {
@@ -59,7 +59,6 @@ namespace _Project.Develop.Runtime.Utilities.Input.Unity
         public GlobalActions Global => new GlobalActions(this);
         public UIActions UI => new UIActions(this);
 
-        public void Enable() => asset.Enable();
         public void Disable() => asset.Disable();
 
         public void Dispose() => UnityEngine.Object.Destroy(asset);
