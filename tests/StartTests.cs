@@ -1,4 +1,5 @@
 using System.IO;
+using System.Threading.Tasks;
 using _Project.Develop.Runtime.Infrastructure.AppStates;
 using _Project.Develop.Runtime.Infrastructure.DI;
 using _Project.Develop.Runtime.Infrastructure.EntryPoint;
@@ -53,7 +54,7 @@ namespace Tests
         }
 
         [Fact]
-        public void StartReadsSavedSettingsAndFallsBackFromACorruptFile()
+        public async Task StartReadsSavedSettingsAndFallsBackFromACorruptFile()
         {
             var first = new GameRun();
             first.WaitUntil(() => first.Resolve<AppStateService>().Current == AppState.MainMenu);
@@ -61,7 +62,7 @@ namespace Tests
             SettingsData changed = settings.GetSnapshot();
             changed.MusicVolume = 0.25f;
             settings.UpdateSettings(changed);
-            Assert.True(first.Resolve<SettingsDataProvider>().SaveAsync().Result.IsSuccess);
+            Assert.True((await first.Resolve<SettingsDataProvider>().SaveAsync()).IsSuccess);
 
             var second = new GameRun(first.DataFolder);
             second.WaitUntil(() => second.Resolve<AppStateService>().Current == AppState.MainMenu);
