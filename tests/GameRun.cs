@@ -57,5 +57,27 @@ namespace Tests
             Engine.SetControl(control, 0f);
             Engine.Step();
         }
+
+        /// <summary>While the four items are missing, each of wake_up's three pages takes an E press.</summary>
+        public void PageThroughWakeUp()
+        {
+            for (int page = 0; page < 3; page++)
+                Press("<Keyboard>/e");
+        }
+
+        /// <summary>Sets a private serialized field, as a level file would (the fields have no other setter).</summary>
+        public static void Set(object target, string field, object value)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (info != null)
+                {
+                    info.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new ArgumentException(field);
+        }
     }
 }

@@ -80,9 +80,7 @@ namespace Tests
             Assert.Equal(120d, (time.Current.DateTime - entered).TotalSeconds, 0);
             Assert.Equal(HandAngle(time), ClockHandAngle(), 1);
 
-            HeroInventory inventory = Scene<HeroInventory>();
-            foreach (HeroItem item in Enum.GetValues(typeof(HeroItem)))
-                inventory.Add(item);
+            HoldAllItems();
             DateTime withItems = time.Current.DateTime;
             Engine.Wait(10f);
             Assert.Equal(600d, (time.Current.DateTime - withItems).TotalSeconds, 0);
@@ -146,6 +144,13 @@ namespace Tests
             SceneManager.sceneLoaded += OnLoaded;
             run.Resolve<ICoroutinesPerformer>().StartPerform(run.Resolve<SceneSwitcherService>().ProcessSwitchTo(Scenes.Gameplay));
             run.WaitUntil(() => run.Resolve<AppStateService>().Current == AppState.Gameplay);
+        }
+
+        /// <summary>Gives the hero the four items, as the pickups would.</summary>
+        internal static void HoldAllItems()
+        {
+            foreach (HeroItem item in Enum.GetValues(typeof(HeroItem)))
+                Scene<HeroInventory>().Add(item);
         }
 
         /// <summary>A solid floor with its top at the given height.</summary>

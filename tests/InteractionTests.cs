@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using _Project.Develop.Runtime.Configs.Gameplay;
 using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Gameplay.Dialogue;
@@ -29,7 +28,7 @@ namespace Tests
                 GameplaySceneTests.Floor();
                 food = Pickup(HeroItem.Food, -1.5f);
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
             Assert.Contains(Prompt + "Подобрать", Engine.Screen());
 
             run.Press("<Keyboard>/e");
@@ -52,12 +51,12 @@ namespace Tests
                 GameObject door = Place("Door", -1.5f);
                 leaf = Child(door, "Leaf").transform;
                 var move = Child(door, "Open", typeof(ToggleMoveInteractionAction)).GetComponent<ToggleMoveInteractionAction>();
-                Set(move, "_target", leaf);
-                Set(move, "_offset", new Vector3(0f, 2f, 0f));
-                Set(move, "_duration", 0.5f);
+                GameRun.Set(move, "_target", leaf);
+                GameRun.Set(move, "_offset", new Vector3(0f, 2f, 0f));
+                GameRun.Set(move, "_duration", 0.5f);
                 Interactable(door, "Открыть", move.transform);
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
             Assert.Contains(Prompt + "Открыть", Engine.Screen());
 
             run.Press("<Keyboard>/e");
@@ -81,12 +80,12 @@ namespace Tests
             {
                 GameplaySceneTests.Floor();
                 GameObject hatch = Place("Hatch", -1.5f);
-                Set(Child(hatch, "Needs food", typeof(ResourceRequirement)).GetComponent<ResourceRequirement>(), "_resource", ResourceRequirement.ResourceKind.Food);
-                Set(Child(hatch, "Success", typeof(DebugInteractionAction)).GetComponent<DebugInteractionAction>(), "_message", "hatch opened");
-                Set(Child(hatch, "Failed", typeof(DebugInteractionAction)).GetComponent<DebugInteractionAction>(), "_message", "hatch refused");
+                GameRun.Set(Child(hatch, "Needs food", typeof(ResourceRequirement)).GetComponent<ResourceRequirement>(), "_resource", ResourceRequirement.ResourceKind.Food);
+                GameRun.Set(Child(hatch, "Success", typeof(DebugInteractionAction)).GetComponent<DebugInteractionAction>(), "_message", "hatch opened");
+                GameRun.Set(Child(hatch, "Failed", typeof(DebugInteractionAction)).GetComponent<DebugInteractionAction>(), "_message", "hatch refused");
                 Interactable(hatch, "Открыть", hatch.transform.Find("Success"), hatch.transform.Find("Failed"));
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
 
             run.Press("<Keyboard>/e");
             Engine.Step();
@@ -105,7 +104,7 @@ namespace Tests
                 GameplaySceneTests.Floor();
                 Speaker(-1.5f, new DialogueLine("Пилот", "Ты цел?"), new DialogueLine("Пилот", "Держись рядом."));
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
 
             run.Press("<Keyboard>/e");
             string screen = Engine.Screen();
@@ -133,7 +132,7 @@ namespace Tests
                 GameplaySceneTests.Floor();
                 Pickup(HeroItem.Oxygen, -4f);
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
             Assert.DoesNotContain("Prompt text", Engine.Screen());
 
             Character hero = GameRun.Find<Character>();
@@ -160,7 +159,7 @@ namespace Tests
                 GameplaySceneTests.Floor();
                 speaker = Speaker(-1.5f, new DialogueLine("Пилот", "Стой."));
             });
-            SkipWakeUp(run);
+            run.PageThroughWakeUp();
             Character hero = GameRun.Find<Character>();
 
             run.Press("<Keyboard>/e");
@@ -175,16 +174,6 @@ namespace Tests
             Assert.True(hero.Position.x > 0.5f);
         }
 
-        /// <summary>While the four items are missing, each of wake_up's three pages takes an E press.</summary>
-        private static void SkipWakeUp(GameRun run)
-        {
-            for (int i = 0; i < 3; i++)
-            {
-                run.Press("<Keyboard>/e");
-                Engine.Step();
-            }
-        }
-
         /// <summary>
         /// A pickup on the floor at x, as a level places one: a trigger box, PickupInteractable with its item, and a
         /// child holding PickupAction as its success actions. Call inside GameplaySceneTests.Enter's level.
@@ -193,8 +182,8 @@ namespace Tests
         {
             GameObject pickup = Place(item.ToString(), x);
             var component = pickup.AddComponent<PickupInteractable>();
-            Set(component, "_item", item);
-            Set(component, "_successActions", Child(pickup, "Pick up", typeof(PickupAction)).transform);
+            GameRun.Set(component, "_item", item);
+            GameRun.Set(component, "_successActions", Child(pickup, "Pick up", typeof(PickupAction)).transform);
             pickup.SetActive(true);
             return component;
         }
@@ -214,7 +203,7 @@ namespace Tests
             GameObject speaker = Place("Speaker", x);
             var dialogue = ScriptableObject.CreateInstance<DialogueDefinition>();
             dialogue.Lines = lines;
-            Set(Child(speaker, "Talk", typeof(ShowDialogueAction)).GetComponent<ShowDialogueAction>(), "_dialogue", dialogue);
+            GameRun.Set(Child(speaker, "Talk", typeof(ShowDialogueAction)).GetComponent<ShowDialogueAction>(), "_dialogue", dialogue);
             Interactable(speaker, "Поговорить", speaker.transform.Find("Talk"));
             return speaker;
         }
@@ -222,9 +211,9 @@ namespace Tests
         private static void Interactable(GameObject target, string text, Transform success, Transform failed = null)
         {
             var interactable = target.AddComponent<InteractableObject>();
-            Set(interactable, "_interactionText", text);
-            Set(interactable, "_successActions", success);
-            Set(interactable, "_failedActions", failed);
+            GameRun.Set(interactable, "_interactionText", text);
+            GameRun.Set(interactable, "_successActions", success);
+            GameRun.Set(interactable, "_failedActions", failed);
             target.SetActive(true);
         }
 
@@ -233,21 +222,6 @@ namespace Tests
             var child = new GameObject(name, components);
             child.transform.SetParent(parent.transform, false);
             return child;
-        }
-
-        /// <summary>Sets a private serialized field, as the level file would (the fields have no other setter).</summary>
-        private static void Set(Component component, string field, object value)
-        {
-            for (Type type = component.GetType(); type != null; type = type.BaseType)
-            {
-                FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (info != null)
-                {
-                    info.SetValue(component, value);
-                    return;
-                }
-            }
-            throw new ArgumentException(field);
         }
     }
 }

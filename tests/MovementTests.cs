@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Gameplay.Hero;
 using _Project.Develop.Runtime.Gameplay.Resources;
@@ -99,9 +98,7 @@ namespace Tests
                 GameplaySceneTests.Floor(0f, -100f, edge);
                 GameplaySceneTests.Floor(-6f, edge, 100f);
             });
-            HeroInventory inventory = GameplaySceneTests.Scene<HeroInventory>();
-            foreach (HeroItem item in Enum.GetValues(typeof(HeroItem)))
-                inventory.Add(item);
+            GameplaySceneTests.HoldAllItems();
             HeroResources resources = GameplaySceneTests.Scene<HeroResources>();
             if (carried)
                 PickUpBag(run);
@@ -160,8 +157,7 @@ namespace Tests
         {
             var run = new GameRun();
             GameplaySceneTests.Enter(run, level);
-            for (int page = 0; page < 3; page++)
-                run.Press("<Keyboard>/e");
+            run.PageThroughWakeUp();
             return run;
         }
 
@@ -194,12 +190,9 @@ namespace Tests
             var target = new GameObject("Hero target").transform;
             target.SetParent(ledge.transform, false);
             target.position = heroTarget;
-            Set(ledge, "_interactionPoint", ledge.transform);
-            Set(ledge, "_wallPoint", ledge.transform);
-            Set(ledge, "_heroTarget", target);
+            GameRun.Set(ledge, "_interactionPoint", ledge.transform);
+            GameRun.Set(ledge, "_wallPoint", ledge.transform);
+            GameRun.Set(ledge, "_heroTarget", target);
         }
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

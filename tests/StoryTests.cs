@@ -1,5 +1,3 @@
-using System;
-using System.Reflection;
 using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Gameplay.Hero;
 using _Project.Develop.Runtime.Gameplay.Resources;
@@ -35,7 +33,7 @@ namespace Tests
             run.Press("<Keyboard>/e");
             Assert.DoesNotContain("Subtitle text:", Engine.Screen());
 
-            AddAllItems();
+            GameplaySceneTests.HoldAllItems();
             Walk(run, 6f);
             Assert.Contains("Subtitle text: Пара часов сна.", Engine.Screen());
             Assert.DoesNotContain("[E] Продолжить", Engine.Screen());
@@ -63,7 +61,7 @@ namespace Tests
 
             // The low-oxygen warning is shown again every tick: that restarts its timer, so it is
             // never dropped and shown anew.
-            AddAllItems();
+            GameplaySceneTests.HoldAllItems();
             HeroResources resources = GameplaySceneTests.Scene<HeroResources>();
             resources.SpendOxygen(resources.Oxygen.Maximum * 0.8f);
             Engine.Step();
@@ -87,15 +85,14 @@ namespace Tests
                 Zone<ExplorationGate>(6f, "_blocker", blocker);
             });
             Character hero = GameRun.Find<Character>();
-            for (int i = 0; i < 3; i++)
-                run.Press("<Keyboard>/e");
+            run.PageThroughWakeUp();
 
             Walk(run, 8f);
             Assert.True(hero.Position.x < 5.6f);
             Assert.Contains("Subtitle text: Рано. Без палатки", Engine.Screen());
             run.Press("<Keyboard>/e");
 
-            AddAllItems();
+            GameplaySceneTests.HoldAllItems();
             Assert.False(blocker.enabled);
             Walk(run, 8f);
             Assert.True(hero.Position.x > 7f);
@@ -110,7 +107,7 @@ namespace Tests
                 GameplaySceneTests.Floor();
                 Zone<VictoryZone>(8f);
             });
-            AddAllItems();
+            GameplaySceneTests.HoldAllItems();
             Walk(run, 6f);
             Assert.Equal(AppState.Cutscene, run.Resolve<AppStateService>().Current);
             Assert.Contains("Subtitle text: Вот она.", Engine.Screen());
@@ -132,14 +129,7 @@ namespace Tests
             T zone = new GameObject(typeof(T).Name, typeof(T)).GetComponent<T>();
             zone.transform.position = new Vector3(x, 0f, 0f);
             if (field != null)
-                typeof(T).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(zone, value);
-        }
-
-        private static void AddAllItems()
-        {
-            HeroInventory inventory = GameplaySceneTests.Scene<HeroInventory>();
-            foreach (HeroItem item in Enum.GetValues(typeof(HeroItem)))
-                inventory.Add(item);
+                GameRun.Set(zone, field, value);
         }
 
         /// <summary>Holds D until the hero is past x or the time runs out.</summary>

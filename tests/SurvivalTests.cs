@@ -230,11 +230,5 @@ namespace Tests
                 .GetField("_vignette", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(vision);
             return vignette.intensity.value;
         }
-
-        private static void HoldAllItems()
-        {
-            foreach (HeroItem item in Enum.GetValues(typeof(HeroItem)))
-                Scene<HeroInventory>().Add(item);
-        }
     }
 }

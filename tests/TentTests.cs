@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Gameplay.Dust;
 using _Project.Develop.Runtime.Gameplay.GameTime;
@@ -170,8 +169,7 @@ namespace Tests
         {
             var run = new GameRun();
             Enter(run);
-            for (int page = 0; page < 3; page++)
-                run.Press("<Keyboard>/e");
+            run.PageThroughWakeUp();
             HeroInventory inventory = Scene<HeroInventory>();
             foreach (HeroItem item in items.Length > 0 ? items : (HeroItem[])Enum.GetValues(typeof(HeroItem)))
                 inventory.Add(item);
@@ -194,13 +192,10 @@ namespace Tests
             box.isTrigger = true;
             box.gameObject.SetActive(false);
             DustSource pile = box.gameObject.AddComponent<DustSource>();
-            Set(pile, "_kind", kind);
-            Set(pile, "_renderer", box.gameObject.AddComponent<SpriteRenderer>());
+            GameRun.Set(pile, "_kind", kind);
+            GameRun.Set(pile, "_renderer", box.gameObject.AddComponent<SpriteRenderer>());
             box.gameObject.SetActive(true);
             return pile;
         }
-
-        private static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 }
