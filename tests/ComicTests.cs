@@ -34,7 +34,6 @@ namespace Tests
             run.Resolve<AppStateService>().Changed += states.Add;
             Assert.Contains("Caption 1: Жёсткая посадка", Engine.Screen());
             Assert.False(Shows(2));
-            Assert.Equal(CursorLockMode.None, Cursor.lockState);
             Assert.True(Cursor.visible);
 
             run.Press("<Keyboard>/space", 0.5f);

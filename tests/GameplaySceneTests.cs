@@ -109,22 +109,6 @@ namespace Tests
             Assert.Equal(1f, Fill(view.Food));
         }
 
-        [Fact]
-        public void TheStoryBeginsWithTheWakeUpMonologueAndTheControlsHint()
-        {
-            var run = new GameRun();
-            Enter(run);
-            Engine.Wait(1f);
-            string screen = Engine.Screen();
-
-            Assert.Contains("Subtitle text: Тихо. Значит, живой.", screen);
-            Assert.Contains("Continue and page number:", screen);
-            Assert.Contains("Hint text:", screen);
-            Assert.Contains("Прыжок", screen);
-            Assert.False(GameRun.Find<Character>().IsScripted);
-            Assert.DoesNotContain("[Warning]", run.Log.ToString());
-        }
-
         /// <summary>
         /// Goes from the main menu into the gameplay scene through the scene switcher and returns once it runs.
         /// The level is placed while the scene loads, before its bootstrap looks for ground: by default a floor

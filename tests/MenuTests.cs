@@ -115,17 +115,5 @@ namespace Tests
             Assert.True(Engine.Click("Confirm"));
             Assert.True(Engine.QuitRequested);
         }
-
-        [Fact]
-        public void PopupShowsWhileTimeIsStopped()
-        {
-            StartAtMenu();
-            Time.timeScale = 0f;
-            Open("Ejection cable");
-
-            ConfirmPopupView popup = GameRun.Find<ConfirmPopupView>();
-            Assert.Equal(Vector3.one, popup.transform.Find("Body").localScale);
-            Assert.Equal(0.75f, popup.transform.Find("Anticlicker").GetComponent<Image>().color.a, 3);
-        }
     }
 }

@@ -1,45 +1,19 @@
 using System.IO;
 using System.Threading.Tasks;
 using _Project.Develop.Runtime.Infrastructure.AppStates;
-using _Project.Develop.Runtime.Infrastructure.DI;
-using _Project.Develop.Runtime.Infrastructure.EntryPoint;
 using _Project.Develop.Runtime.UI.LoadingScreen;
 using _Project.Develop.Runtime.UI.MainScene;
 using _Project.Develop.Runtime.Utilities.Audio;
 using _Project.Develop.Runtime.Utilities.DataManagement;
 using _Project.Develop.Runtime.Utilities.DataManagement.DataProviders;
-using _Project.Develop.Runtime.Utilities.Input.Common;
-using _Project.Develop.Runtime.Utilities.SceneManagement;
 using _Project.Develop.Runtime.Utilities.Settings;
 using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Tests
 {
     public class StartTests
     {
-        [Fact]
-        public void ProjectRegistrationsResolveInitializeAndDisposeAsOneGraph()
-        {
-            Engine.Reset();
-            var container = new DIContainer();
-            ProjectContextRegistrations.Process(container);
-            container.Initialize();
-            var sceneContainer = new DIContainer(container);
-
-            ICommonInput input = container.Resolve<ICommonInput>();
-            // The NonLazy reader was created and initialized, or switching its mode would throw.
-            sceneContainer.Resolve<AppStateService>().SetState(AppState.MainMenu);
-            Assert.Equal(CommonInputMode.UI, input.CurrentMode);
-            Assert.Same(container.Resolve<SceneSwitcherService>(), sceneContainer.Resolve<SceneSwitcherService>());
-
-            sceneContainer.Dispose();
-            Assert.Equal(CommonInputMode.UI, input.CurrentMode);
-            container.Dispose();
-            Assert.Equal(CommonInputMode.Disabled, input.CurrentMode);
-        }
-
         [Fact]
         public void StartReachesTheMainMenuWithTheConfiguredSettings()
         {

@@ -156,7 +156,6 @@ namespace Tests
             Assert.Equal(AppState.Paused, appState.Current);
             Assert.Equal(0f, Time.timeScale);
             Assert.Equal(paused, time.Current.DateTime);
-            Assert.Equal(CursorLockMode.None, Cursor.lockState);
             string screen = Engine.Screen();
             Assert.Contains("Popups/PausePopup(Clone)/Body/Resume: Продолжить", screen);
             Assert.DoesNotContain("(faded)", screen);

@@ -62,13 +62,10 @@ namespace UnityEngine.InputSystem
         private readonly InputActionType m_Type;
         private bool m_Enabled;
         private bool m_Pressed;
-        private bool m_InProgress;
         private Vector2 m_Value;
         private int m_PressedUpdate = -1;
 
-        public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
-        public event Action<CallbackContext> canceled;
 
         // Interactions and processors on the action itself are not modelled; the game passes none.
         public InputAction(string name = null, InputActionType type = default, string binding = null,
@@ -87,7 +84,6 @@ namespace UnityEngine.InputSystem
             // A button already held counts as pressed without a press this frame; a held value
             // control starts the action at the next update.
             m_Pressed = m_Type == InputActionType.Button && Read(out _) >= ButtonControl.PressPoint;
-            m_InProgress = false;
             m_Value = Vector2.zero;
             InputSystem.enabledActions.Add(this);
         }
@@ -99,11 +95,6 @@ namespace UnityEngine.InputSystem
             m_Enabled = false;
             m_Pressed = false;
             InputSystem.enabledActions.Remove(this);
-            if (m_InProgress)
-            {
-                m_InProgress = false;
-                canceled?.Invoke(default);
-            }
         }
 
         public void Dispose()
@@ -152,24 +143,16 @@ namespace UnityEngine.InputSystem
                 return;
             float actuation = Read(out Vector2 value);
             bool wasPressed = m_Pressed;
-            bool wasInProgress = m_InProgress;
             bool changed = value != m_Value;
             m_Pressed = actuation >= ButtonControl.PressPoint;
             m_Value = value;
             if (m_Pressed && !wasPressed)
                 m_PressedUpdate = InputSystem.updateCount;
 
-            // A button starts and performs on its press and cancels on release; a value action starts
-            // when actuated, performs on each change and cancels back at rest.
-            bool active = m_Type == InputActionType.Button ? m_Pressed : actuation > 0f;
-            bool perform = m_Type == InputActionType.Button ? m_Pressed && !wasPressed : active && changed;
-            m_InProgress = m_Type == InputActionType.Button ? (perform || wasInProgress) && active : active;
-            if (perform && !wasInProgress)
-                started?.Invoke(default);
+            // A button performs on its press; a value action performs on each change while actuated.
+            bool perform = m_Type == InputActionType.Button ? m_Pressed && !wasPressed : actuation > 0f && changed;
             if (perform)
                 performed?.Invoke(default);
-            if (wasInProgress && !active)
-                canceled?.Invoke(default);
         }
     }
 }

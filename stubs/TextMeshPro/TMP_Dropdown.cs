@@ -49,8 +49,6 @@ namespace TMPro
 
         private GameObject m_List;
 
-        public List<OptionData> options => m_Options;
-
         public int value
         {
             get => m_Value;

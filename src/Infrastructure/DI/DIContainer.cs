@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace _Project.Develop.Runtime.Infrastructure.DI
 {
@@ -14,7 +13,6 @@ namespace _Project.Develop.Runtime.Infrastructure.DI
         private readonly DIContainer _parent;
         private readonly Dictionary<Type, Registration> _registrations = new Dictionary<Type, Registration>();
         private readonly List<Registration> _registrationsOrder = new List<Registration>();
-        private readonly List<Type> _resolving = new List<Type>();
         private readonly List<object> _createdInstances = new List<object>();
         private readonly List<IInitializable> _pendingInitializables = new List<IInitializable>();
 
@@ -36,9 +34,6 @@ namespace _Project.Develop.Runtime.Infrastructure.DI
         /// </summary>
         public IRegistrationOptions RegisterAsSingle<T>(Func<DIContainer, T> creator)
         {
-            if (_registrations.ContainsKey(typeof(T)))
-                throw new InvalidOperationException($"{typeof(T).Name} is already registered in this container.");
-
             Registration registration = new Registration(typeof(T), container => creator(container));
             _registrations.Add(typeof(T), registration);
             _registrationsOrder.Add(registration);
@@ -95,9 +90,6 @@ namespace _Project.Develop.Runtime.Infrastructure.DI
 
         private object Resolve(Type type)
         {
-            if (_isDisposed)
-                throw new ObjectDisposedException(nameof(DIContainer));
-
             if (_registrations.TryGetValue(type, out Registration registration))
                 return registration.HasInstance ? registration.Instance : Create(registration);
 
@@ -109,25 +101,7 @@ namespace _Project.Develop.Runtime.Infrastructure.DI
 
         private object Create(Registration registration)
         {
-            if (_resolving.Contains(registration.Type))
-            {
-                string chain = string.Join(" -> ", _resolving.Skip(_resolving.IndexOf(registration.Type)).Append(registration.Type).Select(type => type.Name));
-                throw new InvalidOperationException($"Cyclic dependency: {chain}.");
-            }
-
-            _resolving.Add(registration.Type);
-
-            object instance;
-
-            try
-            {
-                instance = registration.Creator(this);
-            }
-            finally
-            {
-                _resolving.Remove(registration.Type);
-            }
-
+            object instance = registration.Creator(this);
             registration.Instance = instance;
             registration.HasInstance = true;
             _createdInstances.Add(instance);

@@ -27,13 +27,7 @@ namespace _Project.Develop.Runtime.Utilities.ConfigsManagement
                 yield return configsLoader.LoadAsync(OnConfigsLoaded);
         }
 
-        public T GetConfig<T>()
-        {
-            if (_configs.TryGetValue(typeof(T), out object config) == false)
-                throw new InvalidOperationException($"Config {typeof(T).Name} is not loaded.");
-
-            return (T)config;
-        }
+        public T GetConfig<T>() => (T)_configs[typeof(T)];
 
         private void OnConfigsLoaded(Dictionary<Type, object> configs)
         {

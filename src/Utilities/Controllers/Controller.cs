@@ -19,7 +19,7 @@ namespace _Project.Develop.Runtime.Utilities.Controllers
 
         public void Disable()
         {
-            if (IsEnabled == false)
+            if (!IsEnabled)
                 return;
 
             IsEnabled = false;

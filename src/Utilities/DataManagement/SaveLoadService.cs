@@ -35,7 +35,7 @@ namespace _Project.Develop.Runtime.Utilities.DataManagement
             {
                 string key = _keysStorage.GetKeyFor<TData>();
 
-                if (await _repository.ExistsAsync(key) == false)
+                if (!await _repository.ExistsAsync(key))
                     return LoadResult<TData>.NotFound();
 
                 serializedData = await _repository.ReadAsync(key);
@@ -59,7 +59,7 @@ namespace _Project.Develop.Runtime.Utilities.DataManagement
             if (data == null)
                 return LoadResult<TData>.InvalidData($"{typeof(TData).Name} is empty.");
 
-            if (validator != null && validator(data) == false)
+            if (validator != null && !validator(data))
                 return LoadResult<TData>.InvalidData($"{typeof(TData).Name} did not pass validation.");
 
             return LoadResult<TData>.Success(data);

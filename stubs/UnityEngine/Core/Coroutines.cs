@@ -86,14 +86,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public event Action<AsyncOperation> completed;
-
-        internal void Complete()
-        {
-            isDone = true;
-            completed?.Invoke(this);
-        }
     }
 
     /// <summary>Runs each coroutine up to its next yield, then once a frame resumes those whose wait is over.</summary>

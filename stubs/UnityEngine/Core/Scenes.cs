@@ -66,7 +66,7 @@ namespace UnityEngine.SceneManagement
             _pending.Add(() =>
             {
                 Load(sceneName, mode);
-                operation.Complete();
+                operation.isDone = true;
             });
             return operation;
         }
@@ -78,7 +78,7 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (Scene scene in _loaded.Where(s => s.name == sceneName).ToList())
                     Unload(scene);
-                operation.Complete();
+                operation.isDone = true;
             });
             return operation;
         }

@@ -14,12 +14,6 @@ namespace _Project.Develop.Runtime.Utilities.DataManagement.KeysStorage
             { typeof(PlayerData), "PlayerData" }
         };
 
-        public string GetKeyFor<TData>() where TData : ISaveData
-        {
-            if (_keys.TryGetValue(typeof(TData), out string key) == false)
-                throw new InvalidOperationException($"No save key for {typeof(TData).Name}.");
-
-            return key;
-        }
+        public string GetKeyFor<TData>() where TData : ISaveData => _keys[typeof(TData)];
     }
 }
