@@ -10,8 +10,9 @@ using UnityEngine.StandIn;
 namespace UnityEngine
 {
     /// <summary>
-    /// Reads Resources/&lt;path&gt;.json: a ScriptableObject is its serialized fields (a config without a file keeps its
-    /// defaults), a prefab is a GameObject hierarchy; art types are blank placeholders named after their path.
+    /// Reads Resources/&lt;path&gt;.json: a ScriptableObject is its serialized fields (fields the file leaves out keep their
+    /// defaults; without a file it is null, as in Unity), a prefab is a GameObject hierarchy; art types are blank
+    /// placeholders named after their path.
     /// </summary>
     public static class Resources
     {
@@ -49,10 +50,11 @@ namespace UnityEngine
                 return File.Exists(file) ? new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) } : null;
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
+                if (!File.Exists(file))
+                    return null;
                 var asset = (ScriptableObject)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
-                if (File.Exists(file))
-                    Serialization.Populate(asset, JsonDocument.Parse(File.ReadAllText(file)).RootElement, (reference, t) => Load(reference, t));
+                Serialization.Populate(asset, JsonDocument.Parse(File.ReadAllText(file)).RootElement, (reference, t) => Load(reference, t));
                 Serialization.FillDefaults(asset);
                 PlayerLoop.Invoke(asset, "OnEnable", null);
                 return asset;
