@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Infrastructure.DI;
 using _Project.Develop.Runtime.Infrastructure.EntryPoint;
 using UnityEngine;
@@ -58,11 +59,16 @@ namespace Tests
             Engine.Step();
         }
 
-        /// <summary>While the four items are missing, each of wake_up's three pages takes an E press.</summary>
+        /// <summary>
+        /// While the four items are missing, each of wake_up's three pages takes an E press; then the hero's get-up
+        /// (lying 2.2 s, rising 1.1 s) is waited out, so it is free to move.
+        /// </summary>
         public void PageThroughWakeUp()
         {
             for (int page = 0; page < 3; page++)
                 Press("<Keyboard>/e");
+            WaitUntil(() => !Find<Character>().IsScripted);
+            Engine.Step();
         }
 
         /// <summary>Sets a private serialized field, as a level file would (the fields have no other setter).</summary>

@@ -26,9 +26,20 @@ namespace Tests
         {
             var run = new GameRun();
             Enter(run);
+            Character hero = GameRun.Find<Character>();
+            float startX = hero.Position.x;
+
+            // The wake-up lays the hero down for 2.2 s and raises it over 1.1 s: D moves it only after that.
+            Engine.SetControl("<Keyboard>/d", 1f);
+            Engine.Wait(3.2f);
+            Assert.True(hero.IsScripted);
+            Assert.Equal(startX, hero.Position.x);
+            Engine.Wait(0.3f);
+            Assert.False(hero.IsScripted);
+            Assert.True(hero.Position.x > startX);
+            Engine.SetControl("<Keyboard>/d", 0f);
             Engine.Wait(1f);
 
-            Character hero = GameRun.Find<Character>();
             Assert.Equal(CommonInputMode.Gameplay, run.Resolve<ICommonInput>().CurrentMode);
             Assert.True(hero.IsGrounded);
             Assert.Equal(0f, hero.GetComponent<Collider2D>().bounds.min.y, 3);
@@ -43,6 +54,7 @@ namespace Tests
             var run = new GameRun();
             Enter(run, () => { });
             float startHeight = GameRun.Find<Character>().Position.y;
+            run.WaitUntil(() => !GameRun.Find<Character>().IsScripted);
             Engine.Wait(1f);
 
             Character hero = GameRun.Find<Character>();

@@ -107,18 +107,29 @@ namespace Tests
             run.WaitUntil(() => !Hero.IsGrounded);
             Engine.SetControl("<Keyboard>/d", 0f);
             float before = 0f;
+            // Landed: on the ground, or laid down by a hard landing.
             run.WaitUntil(() =>
             {
-                if (!Hero.IsGrounded)
+                if (!Hero.IsGrounded && !Hero.IsScripted)
                     before = resources.Oxygen.Current.Value;
-                return Hero.IsGrounded;
+                return Hero.IsGrounded || Hero.IsScripted;
             });
 
             // HeroSurvivalConfig: HardLandingSpeed 5 (a 6-unit fall at gravity scale 0.3 lands at about 5.9), cost 5.
             Assert.Equal(carried ? 5f : 0f, before - resources.Oxygen.Current.Value, 1);
             Assert.False(Bag.IsOnHero);
             Assert.Equal(carried, Engine.Screen().Contains("Скафандр травит воздух"));
+
+            // A hard landing lays the hero down (a 0.21 s fall, then 0.55 s lying) and raises it over 1.15 s: A moves
+            // it only after that.
+            float landedX = Hero.Position.x;
+            Engine.SetControl("<Keyboard>/a", 1f);
+            Engine.Wait(1.8f);
+            Assert.Equal(carried, Hero.IsScripted);
+            Assert.Equal(carried, Hero.Position.x == landedX);
+            Engine.Wait(0.2f);
             Assert.False(Hero.IsScripted);
+            Assert.True(Hero.Position.x < landedX);
         }
 
         [Fact]

@@ -200,12 +200,13 @@ namespace Tests
         }
 
         /// <summary>
-        /// Reaches the start of the next dangerous period during the intro, which spends no oxygen and gathers no
-        /// exposure, then takes the four items, so the danger counts from here. Returns its survival game seconds.
+        /// Waits out the wake-up, reaches the start of the next dangerous period during the intro, which spends no
+        /// oxygen and gathers no exposure, then takes the four items, so the danger counts from here. Returns its survival game seconds.
         /// </summary>
         private static double EnterTheDanger(GameRun run)
         {
             Enter(run);
+            run.PageThroughWakeUp();
             GameTimeService time = Scene<GameTimeService>();
             DayScheduleService schedule = Scene<DayScheduleService>();
             FastForward(run, time.SecondsUntil(schedule.FindNextDangerStart(time.Current.DateTime).Value) + 1d);

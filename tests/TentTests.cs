@@ -173,7 +173,6 @@ namespace Tests
             HeroInventory inventory = Scene<HeroInventory>();
             foreach (HeroItem item in items.Length > 0 ? items : (HeroItem[])Enum.GetValues(typeof(HeroItem)))
                 inventory.Add(item);
-            run.WaitUntil(() => !GameRun.Find<Character>().IsScripted);
             Scene<HeroBag>().PickUp();
             return run;
         }

@@ -33,7 +33,28 @@ namespace UnityEngine
             return loaded;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object => Array.Empty<T>();
+        /// <summary>
+        /// A sprite sheet is Resources/&lt;path&gt;.json, {"frameCount", "frameWidth", "frameHeight"}: its frames side by side
+        /// on one blank texture, named &lt;sheet&gt;_&lt;index&gt; as Unity names a sliced sheet. A sheet that doesn't ship loads none.
+        /// </summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            string file = Path.Combine(Engine.ResourcesFolder, path + ".json");
+            if (typeof(T) != typeof(Sprite) || !File.Exists(file))
+                return Array.Empty<T>();
+            JsonElement sheet = JsonDocument.Parse(File.ReadAllText(file)).RootElement;
+            int count = sheet.GetProperty("frameCount").GetInt32();
+            int width = sheet.GetProperty("frameWidth").GetInt32();
+            int height = sheet.GetProperty("frameHeight").GetInt32();
+            string name = Path.GetFileName(path);
+            var texture = new Texture2D(count * width, height) { name = name };
+            return Enumerable.Range(0, count).Select(i =>
+            {
+                Sprite frame = Sprite.Create(texture, new Rect(i * width, 0f, width, height), new Vector2(0.5f, 0.5f));
+                frame.name = $"{name}_{i}";
+                return (T)(Object)frame;
+            }).ToArray();
+        }
 
         internal static string[] StandInList(string folder)
         {
