@@ -3,7 +3,6 @@ using _Project.Develop.Runtime.Gameplay.Characters.Core;
 using _Project.Develop.Runtime.Gameplay.Dust;
 using _Project.Develop.Runtime.Gameplay.GameTime;
 using _Project.Develop.Runtime.Gameplay.Hero;
-using _Project.Develop.Runtime.Gameplay.Interaction;
 using _Project.Develop.Runtime.Gameplay.Resources;
 using _Project.Develop.Runtime.Gameplay.Tents;
 using UnityEngine;
@@ -61,15 +60,15 @@ namespace Tests
         {
             GameRun run = Ready(HeroItem.Tent, HeroItem.Oxygen, HeroItem.MagneticDevice);
             Pitch(run);
-            InteractionResult result = default;
-            Scene<InteractionState>().Resolved += (reported, _) => result = reported;
 
             run.Press("<Keyboard>/e");
 
-            Assert.Equal(InteractionStatus.Rejected, result.Status);
-            Assert.Equal("Для отдыха нужна еда.", result.FailedMessage);
+            Assert.Contains("Text notifications/Hint text: Для отдыха нужна еда.", Engine.Screen());
             Assert.False(Scene<TentService>().IsResting);
             Assert.False(Scene<GameTimeService>().IsFastForwarding);
+            // The hint's 2 s, then the panel slides out.
+            Engine.Wait(2.5f);
+            Assert.DoesNotContain("Для отдыха нужна еда.", Engine.Screen());
         }
 
         [Fact]

@@ -286,7 +286,8 @@ namespace _Project.Develop.Runtime.Gameplay.Infrastructure
                     c.Resolve<GameTimeService>(),
                     c.Resolve<AppStateService>(),
                     c.Resolve<HintService>(),
-                    c.Resolve<HeroContext>()))
+                    c.Resolve<HeroContext>(),
+                    c.Resolve<InteractionState>()))
                 .NonLazy();
 
             container

@@ -3,6 +3,7 @@ using _Project.Develop.Runtime.Configs.Gameplay;
 using _Project.Develop.Runtime.Gameplay.Dust;
 using _Project.Develop.Runtime.Gameplay.GameTime;
 using _Project.Develop.Runtime.Gameplay.Hero;
+using _Project.Develop.Runtime.Gameplay.Interaction;
 using _Project.Develop.Runtime.Gameplay.Resources;
 using _Project.Develop.Runtime.Gameplay.Tents;
 using _Project.Develop.Runtime.Infrastructure.AppStates;
@@ -21,6 +22,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
         public const string ControlsHint = "controls";
         private const string LeashHint = "leash";
         private const string BagThrowHint = "bag_throw_controls";
+        private const string RejectedHint = "interaction_rejected";
         /// <summary>
         /// The tent hint shows when danger starts within 2400 game seconds, which is 40 game
         /// minutes.
@@ -41,6 +43,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
         private readonly AppStateService _app;
         private readonly HintService _hints;
         private readonly HeroContext _hero;
+        private readonly InteractionState _interaction;
         private float _ambientTimer;
         private int _ambientIndex;
         private float _controlsTimer;
@@ -54,7 +57,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
         public StoryDirector(MonologueService monologues, StoryConfig config, HeroInventory inventory,
             HeroResources resources, HeroBag bag, HeroLandingEvents landing, DustCollectionState dust,
             TentService tents, DayScheduleService schedule, GameTimeService time, AppStateService app, HintService hints,
-            HeroContext hero)
+            HeroContext hero, InteractionState interaction)
         {
             _monologues = monologues;
             _config = config;
@@ -69,6 +72,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             _app = app;
             _hints = hints;
             _hero = hero;
+            _interaction = interaction;
         }
 
         public void Initialize()
@@ -81,6 +85,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             _tents.RestStarted += OnRestStarted;
             _schedule.PeriodChanged += OnPeriodChanged;
             _resources.Rested += OnRested;
+            _interaction.Resolved += OnInteractionResolved;
             ResetAmbientTimer();
         }
 
@@ -258,6 +263,13 @@ namespace _Project.Develop.Runtime.Gameplay.Story
                 _hints.Show("cold_without_dust", "Какой холод. Чтобы согреться, ушло вдвое больше еды. Надо было собрать тёплой пыли.");
         }
 
+        private void OnInteractionResolved(InteractionResult result, Transform point)
+        {
+            // A refusal tells the player why, for example that resting needs food.
+            if (result.Status == InteractionStatus.Rejected)
+                _hints.Show(RejectedHint, result.FailedMessage);
+        }
+
         private void OnPeriodChanged(DayPeriod period, DateTime time)
         {
             if (period != DayPeriod.Dangerous || _time.IsFastForwarding) return;
@@ -277,6 +289,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             _tents.RestStarted -= OnRestStarted;
             _schedule.PeriodChanged -= OnPeriodChanged;
             _resources.Rested -= OnRested;
+            _interaction.Resolved -= OnInteractionResolved;
         }
     }
 }
