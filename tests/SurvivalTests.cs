@@ -33,8 +33,9 @@ namespace Tests
             HoldAllItems();
             var appState = run.Resolve<AppStateService>();
 
-            // Eight game hours from 08:00, before the cold of the evening: oxygen lasts about six.
-            Scene<GameTimeService>().StartFastForward(8 * 3600, 4f, TimeAdvanceReason.Normal);
+            // A fifth of the oxygen lasts about two game hours: three from 08:00 run it out before the heat at noon.
+            Scene<HeroResources>().SpendOxygen(80f);
+            Scene<GameTimeService>().StartFastForward(3 * 3600, 4f, TimeAdvanceReason.Normal);
             run.WaitUntil(() => appState.Current == AppState.Dead, 5f);
             Assert.Equal(0f, Scene<HeroResources>().Oxygen.Current.Value);
             Assert.Equal(0f, Time.timeScale);
@@ -63,21 +64,33 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDangerousPeriodKillsAfterItsSurvivalTimeWithTheCountdownShownBefore()
+        public void OutsideInTheHeatTheCountdownRunsToTheHeatDeathWhileATunnelShelters()
         {
             var run = new GameRun();
-            double survival = EnterTheDanger(run);
+            double survival = EnterTheDanger(run, () =>
+            {
+                Floor();
+                new GameObject("Tunnel", typeof(TunnelZone)).transform.position = new Vector3(5f, 0f);
+            });
+            Assert.Equal(12, Scene<GameTimeService>().Current.DateTime.Hour);
 
-            FastForward(run, survival - 60d);
-            Assert.Contains("Danger countdown: ХОЛОД\n01:00", Engine.Screen());
-            Assert.False(Scene<HeroLifeService>().IsDead);
+            FastForward(run, survival - 300d);
+            Assert.Contains("Danger countdown: ЖАРА\n05:00", Engine.Screen());
             Image tint = GameRun.Find<ScreenTintView>().GetComponentInChildren<Image>();
-            Assert.True(tint.enabled && tint.color.b > tint.color.r);
+            Assert.True(tint.enabled && tint.color.r > tint.color.b);
 
-            FastForward(run, 61d);
+            // The tunnel (3 to 7 on x) is the shelter from the heat: no countdown runs in it.
+            run.Press("<Keyboard>/d", 1.5f);
+            Assert.DoesNotContain("Danger countdown", Engine.Screen());
+            FastForward(run, 600d);
+            Assert.False(Scene<HeroLifeService>().IsDead);
+
+            run.Press("<Keyboard>/a", 1.5f);
+            Assert.Contains("Danger countdown: ЖАРА", Engine.Screen());
+            FastForward(run, survival);
             Assert.True(Scene<HeroLifeService>().IsDead);
             Assert.Equal(AppState.Dead, run.Resolve<AppStateService>().Current);
-            run.WaitUntil(() => Engine.Screen().Contains("Death title: Вы замёрзли"), 2f);
+            run.WaitUntil(() => Engine.Screen().Contains("Death title: Критический перегрев"), 2f);
         }
 
         [Fact]
@@ -200,12 +213,12 @@ namespace Tests
         }
 
         /// <summary>
-        /// Waits out the wake-up, reaches the start of the next dangerous period during the intro, which spends no
+        /// Enters with the level (the default floor without one), waits out the wake-up, reaches the start of the next dangerous period during the intro, which spends no
         /// oxygen and gathers no exposure, then takes the four items, so the danger counts from here. Returns its survival game seconds.
         /// </summary>
-        private static double EnterTheDanger(GameRun run)
+        private static double EnterTheDanger(GameRun run, Action level = null)
         {
-            Enter(run);
+            Enter(run, level);
             run.PageThroughWakeUp();
             GameTimeService time = Scene<GameTimeService>();
             DayScheduleService schedule = Scene<DayScheduleService>();

@@ -134,7 +134,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AWarmPileGivesNothingOnColdGroundAndFillsTheWarmthOnceTheGroundWarmsAtNoon()
+        public void AWarmPileGivesNothingOnColdGroundAndFillsTheWarmthOnceTheGroundWarmsAfterTheHeat()
         {
             GameRun run = Ready();
             HeroResources resources = Scene<HeroResources>();
@@ -145,15 +145,16 @@ namespace Tests
             Assert.Equal(0f, resources.WarmDust.Current.Value);
             Assert.Contains("Hint text: Пыль остыла", Engine.Screen());
 
-            // Two rests, 08:05 to 12:05: the day schedule's ground is warm from noon.
+            // Three rests, 08:05 to 10:05, to the heat at 12:00 and through it: the day schedule's ground is warm
+            // after the heat, from 14:00.
             Engine.SetControl("<Mouse>/leftButton", 0f);
             Pitch(run);
-            for (int rest = 0; rest < 2; rest++)
+            for (int rest = 0; rest < 3; rest++)
             {
                 run.Press("<Keyboard>/e");
                 run.WaitUntil(() => !Scene<TentService>().IsResting);
             }
-            Assert.Equal(12, Scene<GameTimeService>().Current.DateTime.Hour);
+            Assert.Equal(14, Scene<GameTimeService>().Current.DateTime.Hour);
             Engine.SetControl("<Mouse>/leftButton", 1f);
             Engine.Wait(1f);
             Assert.InRange(resources.WarmDust.Current.Value, 15f, 17f);
