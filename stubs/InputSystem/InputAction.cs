@@ -82,7 +82,7 @@ namespace UnityEngine.InputSystem
                 return;
             m_Enabled = true;
             // A button already held counts as pressed without a press this frame; a held value
-            // control starts the action at the next update.
+            // control performs the action at the next update.
             m_Pressed = m_Type == InputActionType.Button && Read(out _) >= ButtonControl.PressPoint;
             m_Value = Vector2.zero;
             InputSystem.enabledActions.Add(this);
