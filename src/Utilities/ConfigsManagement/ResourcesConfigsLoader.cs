@@ -11,8 +11,8 @@ namespace _Project.Develop.Runtime.Utilities.ConfigsManagement
 {
     /// <summary>
     /// Loads every config from Resources. Each path is "Configs/" followed by the config's folder
-    /// under Configs and its class name; a missing config is kept as null, so the first reader of
-    /// it fails.
+    /// under Configs and its class name; a missing config throws in the assets loader, so the load
+    /// stops before any config is handed on.
     /// </summary>
     public class ResourcesConfigsLoader : IConfigsLoader
     {
