@@ -46,6 +46,8 @@ namespace Tests
 
             run.Press("<Keyboard>/e");
             Assert.True(Scene<TentService>().IsResting);
+            Engine.Wait(0.5f);
+            Assert.Contains("RestOverlay/Rest text: Отдых\n", Engine.Screen());
             run.WaitUntil(() => !Scene<TentService>().IsResting);
 
             Assert.InRange((time.Current.DateTime - before).TotalMinutes, 120d, 120.1d);
@@ -53,6 +55,8 @@ namespace Tests
             Assert.Equal(100f, resources.Oxygen.Current.Value);
             Assert.Equal(oxygen, resources.Energy.Current.Value, 1);
             Assert.Contains("Subtitle text: Пара часов сна.", Engine.Screen());
+            Engine.Wait(0.5f);
+            Assert.Contains("Rest text: Отдых   (faded)", Engine.Screen());
         }
 
         [Fact]

@@ -83,7 +83,8 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             _queue.Clear();
             CurrentText = null;
             ShowSubtitles = false;
-            Play(id, once: false);
+            if (!Play(id, once: false))
+                Changed?.Invoke();
         }
 
         protected override void UpdateLogic(float deltaTime)

@@ -18,6 +18,7 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
         private float _light;
         private bool _sleeping;
         private Action _workFinished;
+        private Coroutine _work;
 
         public void Initialize()
         {
@@ -61,14 +62,16 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
 
         public void PlayWork(bool packing, float duration, Action midpoint, Action finished)
         {
-            // Only one finish callback is kept, so calling this again before the first run ends
-            // replaces the earlier callback.
+            // Only one run and one finish callback are kept, so calling this again before the first
+            // run ends stops that run and replaces its callback.
+            if (_work != null)
+                StopCoroutine(_work);
             _workFinished = finished;
             if (_tent != null)
                 _tent.enabled = packing;
             // Durations under 0.6 seconds are raised to 0.6, so the cloud always shows for a few
             // frames.
-            StartCoroutine(Work(packing, Mathf.Max(0.6f, duration), midpoint));
+            _work = StartCoroutine(Work(packing, Mathf.Max(0.6f, duration), midpoint));
         }
 
         private IEnumerator Work(bool packing, float duration, Action midpoint)

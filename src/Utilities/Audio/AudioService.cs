@@ -66,6 +66,7 @@ namespace _Project.Develop.Runtime.Utilities.Audio
                 return;
             }
 
+            _soundsSource.pitch = 1f;
             _soundsSource.PlayOneShot(audioClip);
         }
 
@@ -76,11 +77,10 @@ namespace _Project.Develop.Runtime.Utilities.Audio
                 return;
             }
 
-            // Pitch is set on the shared source only for this call and restored to 1 afterwards,
-            // so later one-shots play at normal pitch.
+            // Pitch is set on the shared source and stays while this one-shot plays, since the
+            // source's pitch applies to its playing one-shots; the plain overload sets it back to 1.
             _soundsSource.pitch = UnityEngine.Random.Range(minimumPitch, maximumPitch);
             _soundsSource.PlayOneShot(audioClip);
-            _soundsSource.pitch = 1f;
         }
 
         public void SoundPlayAtPoint(AudioClip audioClip, Vector3 position)

@@ -204,7 +204,9 @@ namespace _Project.Develop.Runtime.Utilities.Settings
             var fallbackLocale = LocalizationSettings.AvailableLocales.GetLocale("ru");
             if (fallbackLocale == null)
                 throw new InvalidOperationException("No localization language is available.");
-            settings.LanguageCode = fallbackLocale.Identifier.Code;
+            // An unavailable language code falls back to "ru"; an available one is kept.
+            if (LocalizationSettings.AvailableLocales.GetLocale(settings.LanguageCode) == null)
+                settings.LanguageCode = fallbackLocale.Identifier.Code;
         }
 
         private void EnsureInitialized()

@@ -7,7 +7,8 @@ using _Project.Develop.Runtime.UI.Core;
 namespace _Project.Develop.Runtime.UI.Gameplay.Environment
 {
     /// <summary>
-    /// Hides the rest overlay once resting ends, that is, when time advances without fast-forward.
+    /// Shows the rest overlay when a rest starts and hides it once resting ends, that is, when time
+    /// advances without fast-forward.
     /// </summary>
     public sealed class RestOverlayPresenter : IPresenter, IInitializable, IDisposable
     {
@@ -26,10 +27,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             _view.Hide();
         }
 
-        /// <summary>
-        /// Only arms the flag and never calls Show here.
-        /// </summary>
-        private void OnRestStarted() { _shown = true; _view.Hide(); }
+        private void OnRestStarted() { _shown = true; _view.Show("Отдых"); }
 
         private void OnAdvanced(GameTimeSnapshot snapshot, double seconds)
         {
