@@ -70,9 +70,8 @@ namespace _Project.Develop.Runtime.Gameplay.Hero
                 aimTriangles[triangle + 3] = vertex;
                 aimTriangles[triangle + 4] = vertex + 2;
                 aimTriangles[triangle + 5] = vertex + 3;
-                // Alpha fades from 235 at the first point to 65 at the last; 24 is AimPointCount -
-                // 1, so the last quad gets exactly 65.
-                var color = new Color32(166, 213, 150, (byte)Mathf.Lerp(235f, 65f, i / 24f));
+                // Alpha fades from 235 at the first point to exactly 65 at the last.
+                var color = new Color32(166, 213, 150, (byte)Mathf.Lerp(235f, 65f, i / (AimPointCount - 1f)));
                 for (int corner = 0; corner < 4; corner++)
                 {
                     _aimColors[vertex + corner] = color;
@@ -191,13 +190,13 @@ namespace _Project.Develop.Runtime.Gameplay.Hero
         /// </summary>
         private Vector2 ThrowVelocity(Vector3 target)
         {
-            Vector2 direction = (Vector2)(target - _bag.Position);
+            Vector2 displacement = target - _bag.Position;
             // Flight time is 0.16 s per unit of distance, clamped to 0.55-1.35 s. For example, 5
             // units gives 0.8 s.
-            float time = Mathf.Clamp(direction.magnitude * 0.16f, 0.55f, 1.35f);
+            float time = Mathf.Clamp(displacement.magnitude * 0.16f, 0.55f, 1.35f);
             // Solved from d = v*t + g*t²/2, giving v = d/t - g*t/2, the same formula
             // DrawTrajectory uses to draw the arc.
-            return direction / time - 0.5f * _bag.Gravity * time;
+            return displacement / time - 0.5f * _bag.Gravity * time;
         }
         protected override void OnDisable()
         {

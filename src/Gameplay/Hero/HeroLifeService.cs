@@ -105,9 +105,9 @@ namespace _Project.Develop.Runtime.Gameplay.Hero
             // danger with the tunnel cold limit.
             if (_environment.InTunnel)
             {
-                bool isDanger = definition.Period == DayPeriod.Dangerous
+                bool isOutsideHeat = definition.Period == DayPeriod.Dangerous
                     && definition.DangerCause == DangerCause.Heat;
-                Exposure.Apply(isDanger ? DayPeriod.Safe : DayPeriod.Dangerous,
+                Exposure.Apply(isOutsideHeat ? DayPeriod.Safe : DayPeriod.Dangerous,
                     DangerCause.Cold,
                     _config.TunnelColdSurvivalMinutes * 60 * _config.ExposureGraceMultiplier,
                     seconds);

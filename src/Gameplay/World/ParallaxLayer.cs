@@ -5,7 +5,7 @@ namespace _Project.Develop.Runtime.Gameplay.World
     public sealed class ParallaxLayer : MonoBehaviour
     {
         /// <summary>
-        /// Fraction of camera movement the layer copies when it does not repeat.
+        /// Fraction of camera movement the layer copies.
         /// </summary>
         [SerializeField, Range(0f, 1f)]
         [Tooltip("0 — стоит как мир, 1 — едет вместе с камерой")]

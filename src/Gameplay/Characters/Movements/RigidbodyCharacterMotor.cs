@@ -43,10 +43,9 @@ namespace _Project.Develop.Runtime.Gameplay.Characters.Movements
             _body.linearVelocity = Vector2.zero;
             if (simulated)
             {
-                var position = _body.transform;
                 // When physics resumes, the body takes the transform's position, so it does not
                 // snap back to where it was switched off.
-                _body.position = position.position;
+                _body.position = _body.transform.position;
             }
             _body.simulated = simulated;
         }

@@ -19,9 +19,9 @@ namespace _Project.Develop.Runtime.Gameplay.Interaction.Actions
         public async Task ExecuteAsync(InteractionContext context, CancellationToken cancellationToken)
         {
             cancellationToken.ThrowIfCancellationRequested();
-            HashSet<IInteractionAction> ancestors = new();
-            ancestors.Add(this);
-            ValidateActions(ancestors);
+            HashSet<IInteractionAction> visited = new();
+            visited.Add(this);
+            ValidateActions(visited);
 
             // The cast cannot fail here because ValidateActions has already checked that every
             // entry implements IInteractionAction.
@@ -56,9 +56,9 @@ namespace _Project.Develop.Runtime.Gameplay.Interaction.Actions
         /// </summary>
         internal void CollectReferencedActions(HashSet<IInteractionAction> referenced)
         {
-            HashSet<IInteractionAction> ancestors = new();
-            ancestors.Add(this);
-            ValidateActions(ancestors);
+            HashSet<IInteractionAction> visited = new();
+            visited.Add(this);
+            ValidateActions(visited);
             CollectReferences(referenced);
         }
 
