@@ -60,7 +60,7 @@ namespace _Project.Develop.Runtime.UI.Core
             {
                 // Pixel centre of a 128-wide grid, so the disc is symmetric.
                 const float center = 63.5f;
-                var periodic = new[] { 4f, 8f, 16f, 20f };
+                var boundaryHours = new[] { 4f, 8f, 16f, 20f };
                 for (var y = 0; y < height; ++y)
                 {
                     for (var x = 0; x < width; ++x)
@@ -91,12 +91,12 @@ namespace _Project.Develop.Runtime.UI.Core
                             // Ticks near each whole hour, drawn only on the outer part of the
                             // face.
                             if (radius > 45f && Mathf.Abs(hour - Mathf.Round(hour)) < 0.065f) color = brass;
-                            foreach (var p in periodic)
+                            foreach (var boundary in boundaryHours)
                             {
                                 // Radial lines at hours 4, 8, 16 and 20, on the sector boundaries.
                                 // The first test is distance from the line; the second keeps only
                                 // the ray pointing away from the centre.
-                                var angle = Mathf.PI - p * Mathf.PI / 12f;
+                                var angle = Mathf.PI - boundary * Mathf.PI / 12f;
                                 if (Mathf.Abs(dx * Mathf.Sin(angle) - dy * Mathf.Cos(angle)) < .8f && dx * Mathf.Cos(angle) + dy * Mathf.Sin(angle) > 0f)
                                     color = deep;
                             }
@@ -128,8 +128,8 @@ namespace _Project.Develop.Runtime.UI.Core
                 {
                     for (var x = 0; x < width; ++x)
                     {
-                        // The shaft is 3 px wide up to y 49, then tapers. At y = 49, (62−49)/3 =
-                        // 4; at y = 61 it is 0.
+                        // The shaft is 3 px wide below y 49, where it widens to a head that
+                        // tapers: at y = 49, (62−49)/3 = 4; at y = 61 it is 0.
                         var half = y < 49 ? 1 : Mathf.Max(0, (62 - y) / 3);
                         if (Mathf.Abs(x - 8) > half + 1) continue;
                         // One dark outline pixel on each side; cream to the left of centre, brass
@@ -173,12 +173,12 @@ namespace _Project.Develop.Runtime.UI.Core
             for (var pass = 0; pass < 2; ++pass)
                 for (var row = 0; row < rows.Length; ++row)
                     for (var c = 0; c < rows[row].Length; ++c)
-                        for (var px = 0; px < 2; ++px)
-                            for (var py = 0; py < 2; ++py)
+                        for (var dy = 0; dy < 2; ++dy)
+                            for (var dx = 0; dx < 2; ++dx)
                             if (rows[row][c] != '0')
                             {
-                                var x = cx + (c - midC) * 2 + py;
-                                var y = cy + (midR - row) * 2 + px;
+                                var x = cx + (c - midC) * 2 + dx;
+                                var y = cy + (midR - row) * 2 + dy;
                                 if (pass == 0)
                                 {
                                     for (var oy = -1; oy <= 1; ++oy)

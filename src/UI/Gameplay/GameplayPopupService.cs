@@ -33,7 +33,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay
         /// </summary>
         public PausePopupPresenter OpenPause(System.Action closed = null)
         {
-            PausePopupView view = ViewsFactory.Create<PausePopupView>("PausePopup", PopupLayer);
+            PausePopupView view = ViewsFactory.Create<PausePopupView>(ViewIDs.PausePopup, PopupLayer);
             PausePopupPresenter presenter = _gameplayPresentersFactory.CreatePausePopupPresenter(view);
             OnPopupCreated(presenter, view, closed);
             return presenter;

@@ -118,12 +118,12 @@ namespace _Project.Develop.Runtime.UI.MainScene
             foreach (Transform child in transform)
                 child.gameObject.SetActive(false);
 
-            Image mask = GetComponent<Image>();
-            if (mask != null)
+            Image backdrop = GetComponent<Image>();
+            if (backdrop != null)
             {
                 // The view's own Image becomes a plain black backdrop around the scaled cockpit.
-                mask.sprite = null;
-                mask.color = Color.black;
+                backdrop.sprite = null;
+                backdrop.color = Color.black;
             }
 
             GameObject cockpit = new GameObject("Interactive cockpit", typeof(RectTransform), typeof(Image));

@@ -23,8 +23,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Death
 			mesh.Clear();
 			var rect = GetPixelAdjustedRect();
 			var center = rect.center;
-			// Sized to 42% of the shorter side, so the outer rays at 1.35 × size still fit inside
-			// the rect.
+			// Sized to 42% of the shorter side; the outer rays reach 1.35 × size from the centre.
 			var size = Mathf.Min(rect.width, rect.height) * 0.42f;
 			var tint = _cause switch
 			{

@@ -37,12 +37,12 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
         {
             // Danger here means only heat danger; cold danger falls through to the cold tint
             // below.
-            bool danger = !_schedule.IsSafe && _schedule.CurrentDefinition.DangerCause == DangerCause.Heat;
+            bool heatDanger = !_schedule.IsSafe && _schedule.CurrentDefinition.DangerCause == DangerCause.Heat;
             // In a tunnel or dark area the tint is removed during heat danger and is cold
             // otherwise, even in safe periods.
-            if (_environment.InTunnel || _environment.InDarkArea) { _view.SetTarget(danger ? Calm : Cold); return; }
+            if (_environment.InTunnel || _environment.InDarkArea) { _view.SetTarget(heatDanger ? Calm : Cold); return; }
             if (_schedule.IsSafe) { _view.SetTarget(Calm); return; }
-            _view.SetTarget(danger ? Heat : Cold);
+            _view.SetTarget(heatDanger ? Heat : Cold);
         }
 
         public void Dispose()

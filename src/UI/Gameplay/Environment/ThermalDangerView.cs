@@ -51,7 +51,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             view._timer = label.GetComponent<TextMeshProUGUI>();
             // Takes the font from any existing UI text, including inactive ones, so the timer
             // matches; the TMP default is the fallback.
-            TMP_Text existing = ((Component)ui).GetComponentInChildren<TMP_Text>(true);
+            TMP_Text existing = ui.GetComponentInChildren<TMP_Text>(true);
             view._timer.font = existing != null ? existing.font : TMP_Settings.defaultFontAsset;
             view._timer.fontSize = 64;
             view._timer.alignment = TextAlignmentOptions.Center;
@@ -73,9 +73,9 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             bool cold = _life.Exposure.Cause == DangerCause.Cold;
             // After death the game clock may be stopped, so unscaled time lets the borders fade
             // out.
-            float scaledDelta = _app.Current == AppState.Dead ? Time.unscaledDeltaTime : Time.deltaTime;
-            _coldAlpha = Mathf.SmoothDamp(_coldAlpha, danger && cold ? effect * .95f : 0, ref _coldVelocity, .6f, Mathf.Infinity, scaledDelta);
-            _heatAlpha = Mathf.SmoothDamp(_heatAlpha, danger && !cold ? effect * .95f : 0, ref _heatVelocity, .6f, Mathf.Infinity, scaledDelta);
+            float delta = _app.Current == AppState.Dead ? Time.unscaledDeltaTime : Time.deltaTime;
+            _coldAlpha = Mathf.SmoothDamp(_coldAlpha, danger && cold ? effect * .95f : 0, ref _coldVelocity, .6f, Mathf.Infinity, delta);
+            _heatAlpha = Mathf.SmoothDamp(_heatAlpha, danger && !cold ? effect * .95f : 0, ref _heatVelocity, .6f, Mathf.Infinity, delta);
             _cold.color = new Color(1, 1, 1, _coldAlpha);
             _heat.color = new Color(1, 1, 1, _heatAlpha);
             _timer.enabled = danger;
@@ -85,7 +85,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             int remaining = Mathf.CeilToInt((float)_life.Exposure.RemainingSeconds);
             _timer.text = $"<size=30>{(cold ? "ХОЛОД" : "ЖАРА")}</size>\n{remaining / 60:00}:{remaining % 60:00}";
             // The pulse rate rises from 2.5 to 6 radians per second as the limit gets closer.
-            _pulse += scaledDelta * Mathf.Lerp(2.5f, 6f, effect);
+            _pulse += delta * Mathf.Lerp(2.5f, 6f, effect);
             float pulse = Mathf.Sin(_pulse);
             _timer.transform.localScale = Vector3.one * (1 + pulse * Mathf.Lerp(.015f, .045f, effect));
             Color color = cold ? new Color(.65f, .86f, 1) : new Color(1, .65f, .3f);

@@ -51,10 +51,10 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             // Takes the stronger of the tunnel darkness and the suffocation severity.
             float target = Mathf.Max(_environment.InTunnel || _environment.InDarkArea
                 ? _config.TunnelVignetteIntensity : 0, _resources.SuffocationSeverity);
-            float scaledDelta = _app.Current == AppState.Dead ? Time.unscaledDeltaTime : deltaTime;
+            float delta = _app.Current == AppState.Dead ? Time.unscaledDeltaTime : deltaTime;
             _intensity = Mathf.SmoothDamp(_intensity, Mathf.Clamp01(target),
                 ref _velocity, Mathf.Max(0.1f, _config.VignetteTransitionSeconds),
-                Mathf.Infinity, scaledDelta);
+                Mathf.Infinity, delta);
             _vignette.intensity.value = _intensity;
             // Clamped because a smoothness of zero is kept out of range here.
             _vignette.smoothness.value = Mathf.Clamp(_config.VignetteSmoothness, .01f, 1f);
@@ -84,10 +84,10 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
             // Volumes are re-evaluated every frame so per-frame changes to intensity and centre
             // show up.
             _camera.SetVolumeFrameworkUpdateMode(VolumeFrameworkUpdateMode.EveryFrame);
-            _originalVolumeMask = (int)_cameraData.volumeLayerMask;
+            _originalVolumeMask = _cameraData.volumeLayerMask;
             // Adds layer 0 to the camera's volume mask, since the host object below sits on layer
             // 0.
-            _cameraData.volumeLayerMask = (LayerMask)(_originalVolumeMask | 1);
+            _cameraData.volumeLayerMask = _originalVolumeMask | 1;
 
             var host = new GameObject("Gameplay vignette");
             host.transform.SetParent(_camera.transform, false);
@@ -122,7 +122,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
         public void Dispose()
         {
             Disable();
-            if (_cameraData != null) _cameraData.volumeLayerMask = (LayerMask)_originalVolumeMask;
+            if (_cameraData != null) _cameraData.volumeLayerMask = _originalVolumeMask;
             if (_camera != null) _camera.SetVolumeFrameworkUpdateMode(_originalUpdateMode);
             if (_volume != null) { _volume.enabled = false; UnityEngine.Object.Destroy(_volume.gameObject); }
             if (_vignette != null) UnityEngine.Object.Destroy(_vignette);

@@ -6,11 +6,11 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
 	[RequireComponent(typeof(CanvasRenderer))]
 	public sealed class VisionHoleGraphic : MaskableGraphic
 	{
+		private const int Segments = 96;
 		/// <summary>
 		/// Each ring holds FeatherSteps + 1 feather vertices plus one far vertex, so a ring is 10
 		/// vertices wide; OnPopulateMesh's index math depends on this.
 		/// </summary>
-		private const int Segments = 96;
 		private const int FeatherSteps = 8;
 		private const float FarDistance = 5000;
 		/// <summary>
@@ -68,15 +68,15 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Environment
 			{
 				// Index of this ring's first feather vertex. Vertex 0 is skipped and each ring is
 				// FeatherSteps + 2 vertices apart.
-				var center = 1 + step * (FeatherSteps + 2);
-				var next = center + FeatherSteps + 2;
-				mesh.AddTriangle(0, center, next);
+				var ringStart = 1 + step * (FeatherSteps + 2);
+				var nextRingStart = ringStart + FeatherSteps + 2;
+				mesh.AddTriangle(0, ringStart, nextRingStart);
 				// Band FeatherSteps joins the outermost feather vertex to the far vertex, which
 				// fills the rest of the screen.
 				for (var band = 0; band <= FeatherSteps; band++)
 				{
-					mesh.AddTriangle(center + band, center + band + 1, next + band + 1);
-					mesh.AddTriangle(center + band, next + band + 1, next + band);
+					mesh.AddTriangle(ringStart + band, ringStart + band + 1, nextRingStart + band + 1);
+					mesh.AddTriangle(ringStart + band, nextRingStart + band + 1, nextRingStart + band);
 				}
 			}
 		}

@@ -54,7 +54,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Interaction
             if (_atlas != null)
                 return;
 
-            // The texture is 512 wide; the keys' widths plus 2-pixel gaps sum to 454 (7×34 + 2×62
+            // The texture is 512 wide; the keys' widths plus 2-pixel gaps sum to 500 (7×34 + 2×62
             // + 82 + 54, then the starting 2), so adding a key needs a width check.
             const int height = 40;
             var texture = new Texture2D(512, height, TextureFormat.RGBA32, false)

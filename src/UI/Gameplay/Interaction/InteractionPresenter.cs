@@ -28,8 +28,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Interaction
             Refresh();
         }
 
-        // A map-screen target is "visible" but its input layer is not; the prompt must not advertise [E]
-        // inside menus. Refresh also runs on every mode transition, so returning to gameplay re-shows it.
+        // Refresh also runs on every mode transition, so returning to gameplay re-shows the prompt.
         private void Refresh()
         {
             // The prompt shows only in gameplay input mode, so it never offers [E] inside menus.

@@ -21,7 +21,7 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Resources
         /// </summary>
         public void SetFill(float fill) => _targetFill = Mathf.Clamp01(fill);
 
-        /// <summary>A WH40K stat bar: fills horizontally, full tone with a lighter upper edge.</summary>
+        /// <summary>A WH40K stat bar: fills horizontally, full tone with a lighter leading edge.</summary>
         public void ConfigureHorizontal(Color tint)
         {
             _horizontal = true; _idleAmplitude = .35f; _surfaceThickness = 2f; color = tint;
@@ -53,19 +53,19 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Resources
             float length = _horizontal ? rect.width : rect.height, breadth = _horizontal ? rect.height : rect.width;
             // Wave height fades near empty and full: at fill 0.02 the factor is 0.34, at 0.5 it is
             // 1, so the surface keeps off the bar ends.
-            float top = length * _fill, energy = (_idleAmplitude + _slosh) * Mathf.Clamp01(Mathf.Min(_fill, 1f - _fill) * 12f + .1f);
+            float top = length * _fill, amplitude = (_idleAmplitude + _slosh) * Mathf.Clamp01(Mathf.Min(_fill, 1f - _fill) * 12f + .1f);
             for (int i = 0; i <= Segments; i++)
             {
-                float across = (float)i / Segments;
-                float wave = Mathf.Sin(across * Mathf.PI * 2f * _waveFrequency + _time * _waveSpeed) * energy +
-                             Mathf.Sin(across * Mathf.PI * 2f * _waveFrequency * .5f - _time * _waveSpeed * .7f) * energy * .5f;
+                float fraction = (float)i / Segments;
+                float wave = Mathf.Sin(fraction * Mathf.PI * 2f * _waveFrequency + _time * _waveSpeed) * amplitude +
+                             Mathf.Sin(fraction * Mathf.PI * 2f * _waveFrequency * .5f - _time * _waveSpeed * .7f) * amplitude * .5f;
                 // Clamping keeps crests from poking past the bar's end or troughs below its base.
                 float surface = Mathf.Clamp(top + wave, 0f, length);
-                float deep = Mathf.Max(0f, surface - _surfaceThickness), along = across * breadth;
+                float deep = Mathf.Max(0f, surface - _surfaceThickness), across = fraction * breadth;
                 // Four vertices per column: body from base to just under the surface, then the
                 // lighter surface band on top.
-                AddVertex(mesh, rect, along, 0f, color); AddVertex(mesh, rect, along, deep, color);
-                AddVertex(mesh, rect, along, deep, _surfaceColor); AddVertex(mesh, rect, along, surface, _surfaceColor);
+                AddVertex(mesh, rect, across, 0f, color); AddVertex(mesh, rect, across, deep, color);
+                AddVertex(mesh, rect, across, deep, _surfaceColor); AddVertex(mesh, rect, across, surface, _surfaceColor);
             }
             for (int segment = 0; segment < Segments; segment++)
             {
