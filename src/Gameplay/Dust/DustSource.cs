@@ -83,8 +83,8 @@ namespace _Project.Develop.Runtime.Gameplay.Dust
             if (_frames.Length == 0) return;
             // Warm piles step through frames as they empty. With 4 frames: full gives frame 0 and
             // half gives frame 2. The clamp maps empty (index 4) to the last frame.
-            var warmth = 1f - Fraction;
-            var stage = Mathf.Clamp((int)(warmth * _frames.Length), 0, _frames.Length - 1);
+            var drained = 1f - Fraction;
+            var stage = Mathf.Clamp((int)(drained * _frames.Length), 0, _frames.Length - 1);
             _renderer.sprite = _frames[stage];
             _renderer.color = _groundIsWarm ? _warmTint : _coldTint;
         }

@@ -129,7 +129,7 @@ namespace _Project.Develop.Runtime.Gameplay.Dust
         private DustSource FindNearest()
         {
             _hits.Clear();
-            Physics2D.OverlapCircle((Vector2)_character.Position, _config.DeviceRadius, _filter, _hits);
+            Physics2D.OverlapCircle(_character.Position, _config.DeviceRadius, _filter, _hits);
             DustSource nearest = null;
             var best = float.MaxValue;
             foreach (var hit in _hits)

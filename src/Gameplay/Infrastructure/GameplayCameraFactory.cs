@@ -25,7 +25,7 @@ namespace _Project.Develop.Runtime.Gameplay.Infrastructure
             if (!_assets.Load<GameObject>(PrefabPath).TryGetComponent(out GameplayCameraFollow prefab))
             {
                 throw new InvalidOperationException(
-                    "'Prefab/Gameplay/GameplayCamera' requires GameplayCameraFollow.");
+                    $"'{PrefabPath}' requires GameplayCameraFollow.");
             }
 
             // Ownership goes to the scene objects registry, which manages the camera's lifetime

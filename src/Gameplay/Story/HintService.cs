@@ -16,7 +16,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
         private float _displayDuration = 2f;
 
         /// <summary>
-        /// Returns the last-added or last-changed source's text, or null when no hints are shown.
+        /// Returns the most recently added source's text, or null when no hints are shown.
         /// </summary>
         public string Current => _active.Count == 0 ? null : _active[^1].Value;
         /// <summary>Источник самой поздней подсказки.</summary>

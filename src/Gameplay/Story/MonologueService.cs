@@ -58,7 +58,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             _played.Add(id);
             // Confirm mode is decided once per monologue: only in gameplay with subtitles shown,
             // and only when the entry requests it or the inventory is still incomplete.
-            var watching = _app.Current == AppState.Gameplay && !entry.HideSubtitles &&
+            var waitForConfirm = _app.Current == AppState.Gameplay && !entry.HideSubtitles &&
                            (entry.WaitForConfirm || !_inventory.HasAll);
             foreach (var line in entry.Lines)
             {
@@ -69,7 +69,7 @@ namespace _Project.Develop.Runtime.Gameplay.Story
                     if (string.IsNullOrWhiteSpace(parts[i])) continue;
                     // Only the first page keeps the voice clip, so it plays once per line.
                     var part = new MonologueLine { Text = parts[i], Voice = i == 0 ? line.Voice : null };
-                    _queue.Enqueue((part, entry.HideSubtitles, watching, i + 1, parts.Length));
+                    _queue.Enqueue((part, entry.HideSubtitles, waitForConfirm, i + 1, parts.Length));
                 }
             }
 
@@ -122,10 +122,10 @@ namespace _Project.Develop.Runtime.Gameplay.Story
             PageNumber = page;
             PageCount = pages;
             _shownFrame = Time.frameCount;
-            var pause = _config.GetSubtitleDuration(CurrentText);
+            var subtitleDuration = _config.GetSubtitleDuration(CurrentText);
             // Voiced lines stay up for the clip length plus 0.25 s, or the subtitle time if that
             // is longer.
-            _lineTime = line.Voice != null ? Mathf.Max(pause, line.Voice.length + 0.25f) : pause;
+            _lineTime = line.Voice != null ? Mathf.Max(subtitleDuration, line.Voice.length + 0.25f) : subtitleDuration;
             if (line.Voice != null) VoiceRequested?.Invoke(line.Voice);
             Changed?.Invoke();
         }

@@ -171,9 +171,8 @@ namespace _Project.Develop.Runtime.Gameplay.Story
 
         private void TickRestEnd()
         {
-            var restNow = _restWasRunning && _time.IsFastForwarding;
             // This acts once, on the first tick after fast-forwarding stops following a rest.
-            if (!_restWasRunning || restNow) return;
+            if (!_restWasRunning || _time.IsFastForwarding) return;
             _restWasRunning = false;
             // Only the first rest has a monologue. A null id makes Play return without doing
             // anything.

@@ -121,12 +121,11 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
 
             // Rest normally lasts RestMinutes; in a dangerous period it runs to the next safe
             // start, otherwise it stops at the next danger start.
-            var snapshot = _gameTime.Current;
-            var when = snapshot.DateTime;
-            var here = _schedule.GetDefinitionAt(when);
+            var when = _gameTime.Current.DateTime;
+            var currentDefinition = _schedule.GetDefinitionAt(when);
             var seconds = _config.RestMinutes * 60d;
 
-            if (here.Period == DayPeriod.Dangerous && _schedule.FindNextSafeStart(when) is { } safeStart)
+            if (currentDefinition.Period == DayPeriod.Dangerous && _schedule.FindNextSafeStart(when) is { } safeStart)
             {
                 seconds = _gameTime.SecondsUntil(safeStart);
             }
@@ -138,7 +137,7 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
             }
 
             // Waking during cold danger is passed on to the resources, which may refuse the rest.
-            var coldWake = here.Period == DayPeriod.Dangerous && here.DangerCause == DangerCause.Cold;
+            var coldWake = currentDefinition.Period == DayPeriod.Dangerous && currentDefinition.DangerCause == DangerCause.Cold;
             // Resources are checked before time skips so a refusal changes nothing.
             if (!_resources.TryRest(coldWake))
                 return false;
@@ -164,14 +163,14 @@ namespace _Project.Develop.Runtime.Gameplay.Tents
         private void BeginWork(bool packing)
         {
             _working = true;
-            // Work speed never drops below 1.2 regardless of config.
-            var speed = Mathf.Max(1.2f, _config.TentWorkFastForwardSeconds);
+            // Setup and packing take at least 1.2 real seconds, whatever the config says.
+            var realSeconds = Mathf.Max(1.2f, _config.TentWorkFastForwardSeconds);
             _gameTime.StartFastForward((packing ? _config.PackingMinutes : _config.SetupMinutes) * 60d,
-                speed, packing ? TimeAdvanceReason.TentPacking : TimeAdvanceReason.TentSetup);
+                realSeconds, packing ? TimeAdvanceReason.TentPacking : TimeAdvanceReason.TentSetup);
             HideActors();
 
             if (_visual != null)
-                _visual.PlayWork(packing, speed, ShowWorkFrame, FinishWork);
+                _visual.PlayWork(packing, realSeconds, ShowWorkFrame, FinishWork);
             else
             {
                 // With no visual, the placed frame and the finish run right away, so setup ends as
