@@ -44,7 +44,7 @@ namespace _Project.Develop.Runtime.Comics
         {
             // With no args, for example when the scene is opened directly, it plays the intro and
             // goes to "GameplayScene".
-            _args = sceneArgs as ComicInputArgs ?? new ComicInputArgs(ComicId.Intro, "GameplayScene");
+            _args = sceneArgs as ComicInputArgs ?? new ComicInputArgs(ComicId.Intro, Scenes.Gameplay);
             _appState = container.Resolve<AppStateService>();
             _switcher = container.Resolve<SceneSwitcherService>();
             _coroutines = container.Resolve<ICoroutinesPerformer>();

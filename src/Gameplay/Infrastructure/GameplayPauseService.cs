@@ -169,7 +169,7 @@ namespace _Project.Develop.Runtime.Gameplay.Infrastructure
             _pause.SetInteractable(false);
             Select(null);
             _coroutines.StartPerform(_sceneSwitcher.ProcessSwitchTo(
-                "MainScene", null, true, false));
+                Scenes.MainScene, null, true, false));
         }
 
         private void UnsubscribeFromPause()

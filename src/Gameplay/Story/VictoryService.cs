@@ -50,15 +50,15 @@ namespace _Project.Develop.Runtime.Gameplay.Story
 
         private IEnumerator ShowEnding()
         {
-            var delay = 0f;
-            while (delay < EndingDelay || _monologues.IsPlaying)
+            var elapsed = 0f;
+            while (elapsed < EndingDelay || _monologues.IsPlaying)
             {
-                // Unscaled time keeps the delay running even when the time scale is changed.
-                delay += Time.unscaledDeltaTime;
+                // Unscaled time keeps the wait running even when the time scale is changed.
+                elapsed += Time.unscaledDeltaTime;
                 yield return null;
             }
 
-            yield return _switcher.ProcessSwitchTo("ComicScene", new ComicInputArgs(ComicId.Ending, "MainScene"), true, false);
+            yield return _switcher.ProcessSwitchTo(Scenes.Comic, new ComicInputArgs(ComicId.Ending, Scenes.MainScene), true, false);
         }
     }
 }

@@ -120,8 +120,8 @@ namespace _Project.Develop.Runtime.UI.MainScene
 				return;
 			}
 
-			_coroutines.StartPerform(_sceneSwitcher.ProcessSwitchTo("ComicScene",
-				new ComicInputArgs(ComicId.Intro, "GameplayScene"), isNeedLoadingScreen: true,
+			_coroutines.StartPerform(_sceneSwitcher.ProcessSwitchTo(Scenes.Comic,
+				new ComicInputArgs(ComicId.Intro, Scenes.Gameplay), isNeedLoadingScreen: true,
 				isSceneForAdditiveLoading: false));
 		}
 

@@ -84,8 +84,8 @@ namespace _Project.Develop.Runtime.UI.Gameplay.Death
 			_delay = null;
 		}
 
-		private void Restart() => Leave("GameplayScene");
-		private void Menu() => Leave("MainScene");
+		private void Restart() => Leave(Scenes.Gameplay);
+		private void Menu() => Leave(Scenes.MainScene);
 
 		private void Leave(string scene)
 		{
