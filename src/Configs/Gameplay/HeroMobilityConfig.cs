@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace _Project.Develop.Runtime.Configs.Gameplay
 {
-    [CreateAssetMenuAttribute(fileName = "HeroMobilityConfig", menuName = "Configs/Gameplay/Hero Mobility")]
+    [CreateAssetMenu(fileName = "HeroMobilityConfig", menuName = "Configs/Gameplay/Hero Mobility")]
     public sealed class HeroMobilityConfig : ScriptableObject
     {
         [Header("Вес еды: чем меньше еды в тюке, тем легче идти")]

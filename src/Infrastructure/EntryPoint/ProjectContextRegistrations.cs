@@ -35,7 +35,7 @@ namespace _Project.Develop.Runtime.Infrastructure.EntryPoint
             container.RegisterAsSingle(_ => new ProjectUnityObjects()).NonLazy();
             // Input mode switching depends on ICommonInput, so AppStateService gets the reader
             // registered as ICommonInput further down.
-            container.RegisterAsSingle(Bind => new AppStateService(Bind.Resolve<ICommonInput>()));
+            container.RegisterAsSingle(c => new AppStateService(c.Resolve<ICommonInput>()));
             container.RegisterAsSingle<ITextLocalizer>(_ => new GameTextLocalizer()).NonLazy();
 
             container.RegisterAsSingle<ICoroutinesPerformer>(CreateCoroutinesPerformer);
@@ -95,8 +95,8 @@ namespace _Project.Develop.Runtime.Infrastructure.EntryPoint
 
         private static SceneSwitcherService CreateSceneSwitcherService(DIContainer container)
         {
-            // The scene switcher receives the container itself along with its services, so it can
-            // resolve further types at switch time.
+            // The scene switcher receives the container itself along with its services, so each
+            // scene's container can be made a child of it.
             return new SceneSwitcherService(container.Resolve<SceneLoaderService>(), container.Resolve<ILoadingScreen>(), container, container.Resolve<AppStateService>());
         }
 
@@ -134,15 +134,15 @@ namespace _Project.Develop.Runtime.Infrastructure.EntryPoint
 
         private static SettingsDataProvider CreateSettingsDataProvider(DIContainer container)
         {
-            SettingsDataProvider dataProviderService = new SettingsDataProvider(container.Resolve<ISaveLoadService>(), container.Resolve<ConfigsProviderService>());
+            SettingsDataProvider settingsDataProvider = new SettingsDataProvider(container.Resolve<ISaveLoadService>(), container.Resolve<ConfigsProviderService>());
             SettingsService settingsService = container.Resolve<SettingsService>();
             
             // The same SettingsService instance is both read into on load and written from on
             // save.
-            dataProviderService.RegisterReader(settingsService);
-            dataProviderService.RegisterWriter(settingsService);
+            settingsDataProvider.RegisterReader(settingsService);
+            settingsDataProvider.RegisterWriter(settingsService);
             
-            return dataProviderService;
+            return settingsDataProvider;
         }
 
         private static PlayerDataProvider CreatePlayerDataProvider(DIContainer container)
@@ -150,13 +150,9 @@ namespace _Project.Develop.Runtime.Infrastructure.EntryPoint
             return new PlayerDataProvider(container.Resolve<ISaveLoadService>(), container.Resolve<ConfigsProviderService>());
         }
 
-        /// <summary>
-        /// Fully qualified so the UI.Core type is the one bound, whatever else the imported
-        /// namespaces contain.
-        /// </summary>
-        private static global::_Project.Develop.Runtime.UI.Core.ViewsFactory CreateViewsFactory(DIContainer container)
+        private static ViewsFactory CreateViewsFactory(DIContainer container)
         {
-            return new global::_Project.Develop.Runtime.UI.Core.ViewsFactory(container.Resolve<ResourcesAssetsLoader>());
+            return new ViewsFactory(container.Resolve<ResourcesAssetsLoader>());
         }
 
         private static ProjectPresentersFactory CreateProjectPresentersFactory(DIContainer container)

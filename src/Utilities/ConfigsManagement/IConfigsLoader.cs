@@ -9,6 +9,6 @@ namespace _Project.Develop.Runtime.Utilities.ConfigsManagement
         /// <summary>
         /// Runs as a coroutine and delivers the loaded configs through the callback, keyed by type.
         /// </summary>
-        IEnumerator LoadAsync(Action<Dictionary<Type, object>> onConficgLoaded);
+        IEnumerator LoadAsync(Action<Dictionary<Type, object>> onConfigsLoaded);
     }
 }

@@ -23,7 +23,7 @@ namespace _Project.Develop.Runtime.Utilities.ConfigsManagement
             _resourcesAssetsLoader = resourcesAssetsLoader;
         }
 
-        public IEnumerator LoadAsync(Action<Dictionary<Type, object>> onConficgLoaded)
+        public IEnumerator LoadAsync(Action<Dictionary<Type, object>> onConfigsLoaded)
         {
             Dictionary<Type, object> configs = new Dictionary<Type, object>();
 
@@ -39,7 +39,7 @@ namespace _Project.Develop.Runtime.Utilities.ConfigsManagement
             Load<InteractionConfig>(configs, "Configs/Gameplay/InteractionConfig");
             Load<StoryConfig>(configs, "Configs/Gameplay/StoryConfig");
 
-            onConficgLoaded(configs);
+            onConfigsLoaded(configs);
             yield break;
         }
 
