@@ -18,8 +18,8 @@ namespace _Project.Develop.Runtime.Gameplay.Interaction.Actions
         private bool _blockGameplay;
 
         /// <summary>
-        /// Wraps the text in one line with an empty speaker. Unlike ShowDialogueAction, it does not
-        /// block gameplay unless the flag is set.
+        /// Wraps the text in one line with an empty speaker. It blocks gameplay only when the flag is
+        /// set, which, unlike in ShowDialogueAction, is off by default.
         /// </summary>
         public Task ExecuteAsync(InteractionContext context, CancellationToken cancellationToken)
         {
